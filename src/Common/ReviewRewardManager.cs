@@ -1,0 +1,52 @@
+using UnityEngine;
+using CommonBratalia;
+using System;
+
+namespace Common
+{
+    /// <summary>
+    /// レビューをしたかのチェック
+    /// </summary>
+    public class ReviewRewardManager : MonoBehaviour
+    {
+        public bool IsPlayerGetReward() {
+            return SaveManager.Instance.LoadBool("key_player_review_reward_get", false);
+        }
+
+        public void SavePlayerGetReward(bool isGet) {
+            SaveManager.Instance.SaveBool("key_player_review_reward_get", isGet);
+        }
+        
+        /// <summary>
+        /// もう一度表示する必要があるか?
+        /// </summary>
+        /// <returns></returns>
+        public bool IsReviewRewardDisplayDate() {
+            TimeManager time = TimeManager.Instance;
+            string displayDateStr = SaveManager.Instance.LoadString("key_review_reward_display_datetime");
+            // Also true when nothing has been saved yet, so the prompt appears the first time.
+            if (displayDateStr == string.Empty)
+            {
+                return true;
+            }
+            DateTime displayDate = time.ToDateTime(displayDateStr);
+
+            Debug.Log("レビューリワード取得可能日時:" + displayDate);
+            if(time.Now() > displayDate)
+            {
+                return true;
+            }
+            return false;
+        }
+        public void SaveReviewRewardDisplayDate(int addDay)
+        {
+            TimeManager time = TimeManager.Instance;
+            DateTime now = time.Now();
+            // The display time is addDay days after now, not the start of that day.
+            DateTime tommrow = now.AddDays(addDay);
+            string tommrowStr = time.ToStringForSave(tommrow);
+
+            SaveManager.Instance.SaveString("key_review_reward_display_datetime", tommrowStr);
+        }
+    }
+}
