@@ -11,7 +11,7 @@ namespace Common
 
         public int LoadSetting() {
             // Used when the player has never saved a display type.
-            int defaultValue = (int)PenguinLabel.DisplayType._Animal_ADD_Name;
+            int defaultValue = (int)HomeScene.PenNameLabelManager.DispType.ShowAll;
             return SaveManager.Instance.LoadInt("key_pen_name_label_display", defaultValue);
         }
     }

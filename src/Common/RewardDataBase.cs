@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using MoneyManager;
+using static Common.MoneyManager;
 using CommonBratalia;
 using System.Linq;
 

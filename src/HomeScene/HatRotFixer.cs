@@ -1,4 +1,4 @@
-using CommonBratalia.PoolDefine;
+using static CommonBratalia.PoolDefine;
 using UnityEngine;
 
 namespace HomeScene

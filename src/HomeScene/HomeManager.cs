@@ -90,7 +90,7 @@ namespace HomeScene
 		}
 		private IEnumerator corLoad() 
 		{
-			QualityManager.Instance.SetTargetFps(60);
+			QualityManager.Instance.SetTargetFps(60, false);
 			// Touch stays blocked for the whole load; only permitControl re-enables it.
 			HomeTouchManager.Instance.SetPermit(false);
 

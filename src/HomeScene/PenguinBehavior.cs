@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using CommonBratalia;
-using HomeSetting;
+using static HomeScene.HomeSetting;
 
 namespace HomeScene
 {
@@ -209,7 +209,7 @@ namespace HomeScene
 			mTransform.rotation = rotation;
 			rigidBody.freezeRotation = true;
 
-			if (myType == PoolDefine.PooledObjType.Egg) {
+			if (myType == PoolDefine.PooledObjType.Penguin01) {
 				randomLook ();
 			}
 		}
@@ -627,7 +627,7 @@ namespace HomeScene
 			while (true) {
 				yield return interval;
 
-				if (myType == PoolDefine.PooledObjType.Egg) {
+				if (myType == PoolDefine.PooledObjType.Penguin01) {
 					continue;
 				}
 
@@ -910,7 +910,7 @@ namespace HomeScene
 
 			if (collision.gameObject.tag == "Penguin") {
 
-				if (myType == PoolDefine.PooledObjType.Egg) {
+				if (myType == PoolDefine.PooledObjType.Penguin01) {
 					return;
 				}
 
@@ -1877,7 +1877,7 @@ namespace HomeScene
 		/// </summary>
 		public void BoundByTouch ()
 		{
-			if (myType == PoolDefine.PooledObjType.Egg) {
+			if (myType == PoolDefine.PooledObjType.Penguin01) {
 				return;
 			}
 

@@ -177,9 +177,9 @@ namespace HomeScene
                 penNameLabelMan.UpdateLabel(penguin);
             };
 
-            // During initial load missing level data is not created, since the table was just
-            // cleaned against saved data.
-            int lv = PenguinLvTable.Instance.GetLv(penguinData.Id, (int)type, createLvDataIfNotExist: !isPopulationInit);
+            // During initial load an advance is not saved here; initPopulation saves the table once
+            // at the end. Missing level data is still created and saved by GetLv.
+            int lv = PenguinLvTable.Instance.GetLv(penguinData.Id, (int)type, isSave: !isPopulationInit);
 
             penguin.Init(type, penguinData, lv, rotation, penguinMatPool, penguinUtil, cbPenChangeType, cbPenCrossover, cbPenDie, cbSavePenDataOnly,
                             cbUpdateLabel, isFadeAppear);
@@ -404,6 +404,10 @@ namespace HomeScene
 
         private void onPenCrossover(PenguinDnaElement childDnaElement)
         {
+            PenguinData penguinData = penguinDataMan.CreatePenguinData(populationDataMan.GetUniqueId(), childDnaElement);
+
+            // 初期集団作成以外
+            initPenguin(penguinData, decidePos(), Quaternion.identity, true, true, isPopulationInit: false, isCheckPenDie: false, isAddPenObjectOnly: false);
         }
 
         /// <summary>

@@ -27,6 +27,9 @@ namespace ReviewManager
 
         public void RequestReview()
         {
+            // ストアのレビュー依頼を出し、依頼済みとして記録する
+            UnityEngine.iOS.Device.RequestStoreReview();
+            PlayerCheckReviewManager.Instance.SavePlayerChecked(true);
         }
     }
 }

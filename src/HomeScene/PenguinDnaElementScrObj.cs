@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// ペンギンのDNA素体を持つスクリプタブルオブジェクト
+/// </summary>
+public class PenguinDnaElementScrObj : ScriptableObject
+{
+    public HomeScene.PenguinDnaElement dnaElement;
+}
