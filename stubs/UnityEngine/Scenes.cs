@@ -72,7 +72,6 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
-        static readonly Type[] assetTypes = { typeof(Sprite), typeof(Texture), typeof(Texture2D), typeof(Material), typeof(AudioClip) };
 
         /// <summary>Folder of the scene data files, one JSON object per scene keyed by component type.</summary>
         public static string DataFolder = Path.Combine(AppContext.BaseDirectory, "Scenes");
@@ -81,7 +80,8 @@ namespace UnityEngine
         {
             JsonUtility.ResolveName = (type, n) =>
             {
-                if (assetTypes.Any(a => a.IsAssignableFrom(type))) return Blank(type, n);
+                var blank = JsonUtility.Blank(type, n);
+                if (blank != null) return blank;
                 if (!prefabs.TryGetValue(n, out var prefab)) throw new ArgumentException("No prefab named " + n);
                 return type == typeof(GameObject) ? prefab : (Object)prefab.GetComponent(type);
             };
@@ -127,13 +127,6 @@ namespace UnityEngine
             Engine.WakeScene(name);
         }
 
-        static Object Blank(Type type, string name)
-        {
-            var o = (Object)Activator.CreateInstance(type);
-            o.name = name;
-            return o;
-        }
-
         /// <summary>Gives each empty serialized reference an object: a component of its type on the
         /// same object, else the one among the members (the one named after the field if several),
         /// else a new blank child named after the field. Sprites and other assets are blank.</summary>
@@ -175,7 +168,8 @@ namespace UnityEngine
 
         static Object NewPart(Type type, string field, Component owner, List<GameObject> members)
         {
-            if (assetTypes.Any(a => a.IsAssignableFrom(type))) return Blank(type, field);
+            var blank = JsonUtility.Blank(type, field);
+            if (blank != null) return blank;
             if (typeof(ScriptableObject).IsAssignableFrom(type)) return ScriptableObject.CreateInstance(type);
             var go = new GameObject(field) { isFiller = true };
             go.transform.SetParent(owner.transform, false);

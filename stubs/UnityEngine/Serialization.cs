@@ -65,8 +65,19 @@ namespace UnityEngine
 
     public static class JsonUtility
     {
-        /// <summary>Resolves a reference written by name in a data file; set by the scene loader.</summary>
-        internal static Func<Type, string, Object> ResolveName = (t, n) => null;
+        internal static readonly Type[] AssetTypes = { typeof(Sprite), typeof(Texture), typeof(Texture2D), typeof(Material), typeof(AudioClip) };
+
+        /// <summary>A reference written by name: art and sound give a blank placeholder of that
+        /// name; the scene loader adds the host's prefabs.</summary>
+        internal static Func<Type, string, Object> ResolveName = Blank;
+
+        internal static Object Blank(Type type, string name)
+        {
+            if (!AssetTypes.Any(a => a.IsAssignableFrom(type))) return null;
+            var o = (Object)Activator.CreateInstance(type, true);
+            o.name = name;
+            return o;
+        }
 
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
         public static object FromJson(string json, Type type)
