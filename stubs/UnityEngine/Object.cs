@@ -101,6 +101,7 @@ namespace UnityEngine
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
                 if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
+            if (type == typeof(Transform)) return transform;
             if (type == typeof(RectTransform))
             {
                 if (transform is RectTransform) return transform;

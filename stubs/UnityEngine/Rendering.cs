@@ -12,6 +12,7 @@ namespace UnityEngine
     public class Shader : Object
     {
         public static int PropertyToID(string name) => name.GetHashCode();
+        public static Shader Find(string name) => new Shader { name = name };
     }
 
     public class Material : Object
@@ -20,6 +21,7 @@ namespace UnityEngine
         public Shader shader { get; set; } = new Shader { name = "Standard" };
         public Color color { get; set; } = Color.white;
         Material() { }
+        public Material(Shader shader) { this.shader = shader; }
         public Material(Material source)
         {
             name = source.name; shader = source.shader; color = source.color;

@@ -68,7 +68,7 @@ namespace UnityEngine
     using UnityEngine.SceneManagement;
 
     /// <summary>Entries for the host only: what Unity's editor, player and the device do.</summary>
-    public static class StandIn
+    public static partial class StandIn
     {
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
@@ -95,7 +95,7 @@ namespace UnityEngine
             Engine.CreatingAssets = true;
             var root = new GameObject(name);
             compose(root);
-            Fill(AllOf(root));
+            Fill(AllOf(root), false);
             Engine.CreatingAssets = false;
             return prefabs[name] = root;
         }
@@ -122,15 +122,16 @@ namespace UnityEngine
                     foreach (var c in members.SelectMany(o => o.components).Where(c => c.GetType().Name == entry.Name))
                         JsonUtility.Overwrite(entry.Value, c);
             }
-            Fill(members);
+            Fill(members, true);
             Engine.buildingScene = null;
             Engine.WakeScene(name);
         }
 
-        /// <summary>Gives each empty serialized reference an object: a component of its type on the
-        /// same object, else the one among the members (the one named after the field if several),
-        /// else a new blank child named after the field. Sprites and other assets are blank.</summary>
-        static void Fill(List<GameObject> members)
+        /// <summary>Gives each empty serialized reference an object: the member named after the
+        /// field, else a component of its type on the same object, else the only member with one,
+        /// else (in a scene) a new blank child named after the field. Sprites and other assets are
+        /// blank. A prefab's composer makes its parts, so only they are looked up.</summary>
+        static void Fill(List<GameObject> members, bool create)
         {
             for (int i = 0; i < members.Count; i++)
                 foreach (var c in members[i].components.ToList())
@@ -143,27 +144,38 @@ namespace UnityEngine
                         {
                             var list = (IList)f.GetValue(c) ?? Serialization.NewList(f.FieldType, 0);
                             for (int k = 0; k < list.Count; k++)
-                                if ((Object)list[k] == null) list[k] = NewPart(elem, f.Name + "[" + k + "]", c, members);
+                                if ((Object)list[k] == null)
+                                {
+                                    var part = f.Name + "[" + k + "]";
+                                    list[k] = Find(elem, part, c, members, false) ?? (create || JsonUtility.Blank(elem, part) != null ? NewPart(elem, part, c, members) : null);
+                                }
                             f.SetValue(c, list);
                         }
                         else if (typeof(Object).IsAssignableFrom(f.FieldType) && (Object)f.GetValue(c) == null)
-                            f.SetValue(c, Find(f.FieldType, f.Name, c, members) ?? NewPart(f.FieldType, f.Name, c, members));
+                            f.SetValue(c, Find(f.FieldType, f.Name, c, members)
+                                ?? (create || JsonUtility.Blank(f.FieldType, f.Name) != null ? NewPart(f.FieldType, f.Name, c, members) : null));
                     }
                 }
         }
 
-        static Object Find(Type type, string field, Component owner, List<GameObject> members)
+        /// <summary>A member named after the field is looked for among the owner's descendants and
+        /// the scene's root objects.</summary>
+        static Object Find(Type type, string field, Component owner, List<GameObject> members, bool allowOwn = true)
         {
-            bool named(GameObject g) => string.Equals(g.name, field, StringComparison.OrdinalIgnoreCase);
+            bool below(Transform t) => t != null && (t == owner.transform || below(t.parent));
+            bool named(GameObject g) => string.Equals(g.name, field, StringComparison.OrdinalIgnoreCase)
+                && (g.transform.parent == null || below(g.transform.parent));
             var real = members.Where(g => !g.isFiller && !g.destroyed);
             if (type == typeof(GameObject)) return real.FirstOrDefault(named);
             if (typeof(Transform).IsAssignableFrom(type)) return real.FirstOrDefault(named)?.GetComponent(type);
             if (!typeof(Component).IsAssignableFrom(type)) return null;
+            var candidates = real.Where(g => g.GetComponent(type) != null).ToList();
+            var namedOne = candidates.FirstOrDefault(named);
+            if (namedOne != null) return namedOne.GetComponent(type);
+            if (!allowOwn) return null;
             var own = owner.GetComponent(type);
             if (own != null) return own;
-            var candidates = real.Where(g => g.GetComponent(type) != null).ToList();
-            var pick = candidates.FirstOrDefault(named) ?? (candidates.Count == 1 ? candidates[0] : null);
-            return pick?.GetComponent(type);
+            return candidates.Count == 1 ? candidates[0].GetComponent(type) : null;
         }
 
         static Object NewPart(Type type, string field, Component owner, List<GameObject> members)
