@@ -29,3 +29,33 @@ public abstract class Launch : Fresh
 
     protected static bool Shows(string text) => StandIn.Show().Any(line => line.Contains(text));
 }
+
+/// <summary>A save made by hand: a flock of given ages, a balance, a past login.</summary>
+public static class Save
+{
+    public static void Flock(int penguins, int agedMins, int mealMinsAgo, int coins = 20, int lastLoginMinsAgo = 0)
+    {
+        var time = CommonBratalia.TimeManager.Instance;
+        var save = CommonBratalia.SaveManager.Instance;
+        var now = time.Now();
+        var datas = new HomeScene.PenguinData[penguins];
+        for (int i = 0; i < penguins; i++)
+        {
+            var dna = new HomeScene.PenguinDnaElement(Color.white, Color.white, Color.white, HomeScene.PenguinDnaSetting.ShaderType.Standard, 1f,
+                HomeScene.Product.ProductType.Blue, 1, HomeScene.Penguin.HiddenType.Normal, 10, 60, 100000);
+            var data = new HomeScene.PenguinData(i) { Name = "Pen" + i, IsMale = i % 2 == 0 };
+            HomeScene.PenginDataExtend.InitDnaElement(data, dna);
+            data.CreatedTimeStr = time.ToStringForSave(now.AddMinutes(-agedMins));
+            data.MealGetTimeStr = time.ToStringForSave(now.AddMinutes(-mealMinsAgo));
+            datas[i] = data;
+        }
+        save.SaveString("key_population", JsonUtility.ToJson(new HomeScene.PopulationData(datas)));
+        save.SaveInt("key_normal_money", coins);
+        save.SaveInt("key_setting_language", (int)CommonBratalia.IngameTextManager.Language.English);
+        save.SaveBool("key_is_done_set_language", true);
+        save.SaveBool("key_player_confirm_tutorial", true);
+        save.SaveString("key_player_last_login_datetime", time.ToStringForSave(now.AddMinutes(-lastLoginMinsAgo)));
+        save.SaveString("key_player_login_bonus_get_datetime", time.ToStringForSave(now));
+        CommonBratalia.IngameTextManager.Instance.ChangeLanguage(CommonBratalia.IngameTextManager.Language.English);
+    }
+}

@@ -1,0 +1,120 @@
+using System.Linq;
+using CommonBratalia;
+using HomeScene;
+using UnityEngine;
+using Xunit;
+
+public class HomeTests : Launch
+{
+    static int Saved(string key) => int.Parse(System.Text.Json.JsonDocument.Parse(System.IO.File.ReadAllText(
+        System.IO.Path.Combine(Application.persistentDataPath, "playerprefs.json"))).RootElement.GetProperty(key).GetString().Substring(2));
+
+    static Penguin Pen => Find<Population>().PenguinList[0];
+    static PenguinBehavior Behavior => Pen.GetComponentInChildren<PenguinBehavior>();
+    static GameObject[] Active(string pool) => GameObject.Find(pool).transform.Cast<Transform>().Select(t => t.gameObject).Where(g => g.activeSelf).ToArray();
+
+    [Fact]
+    public void AMealIsPaidAboveFiftyCoinsAndEatenByAHungryPenguin()
+    {
+        Save.Flock(1, agedMins: 20, mealMinsAgo: 120, coins: 52);
+        Random.InitState(7);
+        Start();
+        Run("wait 10\npress footerButtons[0]\nwait 1\n");
+        Assert.Equal(51, Common.MoneyManager.Instance.CurrNormalMoney.Value);
+        Assert.Equal(52, Saved("key_normal_money"));
+        Run("wait 3\npress footerButtons[0]\n");
+        Assert.Equal(51, Saved("key_normal_money"));
+        Assert.Equal(50, Common.MoneyManager.Instance.CurrNormalMoney.Value);
+        Run("press footerButtons[0]\n");
+        Assert.Equal(50, Common.MoneyManager.Instance.CurrNormalMoney.Value);
+
+        for (int i = 0; i < 6; i++) Run("press footerButtons[0]\nwait 8\n");
+
+        Assert.DoesNotContain(Active("MealPool"), m => (m.transform.position - Pen.transform.position).magnitude < 16);
+        var saved = JsonUtility.FromJson<PopulationData>(SaveManager.Instance.LoadString("key_population")).PenguinDatas[0];
+        Assert.True(TimeManager.Instance.DiffMinutes(TimeManager.Instance.ToDateTime(saved.MealGetTimeStr)) < 2);
+    }
+
+    [Fact]
+    public void AfterAnAbsenceDroppingsAreWashedAndProductsCollected()
+    {
+        Save.Flock(1, agedMins: 20, mealMinsAgo: 10, coins: 20, lastLoginMinsAgo: 120);
+        Start();
+        Run("wait 10\n");
+        Assert.Equal(2, Active("UnchiPool").Length);
+        Assert.Single(Active("ProductPool"));
+        Assert.True(Active("ProductSmallPool").Length >= 20);
+        Assert.True(Button("footerButtons[1]").interactable);
+
+        Run("press footerButtons[1]\nwait 2\n");
+        Assert.Empty(Active("UnchiPool"));
+        Assert.False(Button("footerButtons[1]").interactable);
+
+        Run("tap Product(Clone)\nwait 2\n");
+        Assert.Empty(Active("ProductPool"));
+        Assert.Equal(21, Saved("key_normal_money"));
+    }
+
+    [Fact]
+    public void TouchesBounceZoomAndAttract()
+    {
+        Save.Flock(1, agedMins: 20, mealMinsAgo: 10);
+        Start();
+        Run("wait 10\ntap Penguin02(Clone)\n");
+        Assert.Equal(PenguinBehavior.BehaviorType.TouchBound, Behavior.CurBehaviorType);
+
+        Run("wait 3\ntap Penguin02(Clone)\ntap Penguin02(Clone)\nwait 3\n");
+        Assert.True(Shows("zoomOutButton") && Shows("penNameEditButton") && Shows("cameraButton") && Shows("nameDispTypeChangeButton"));
+        var zoomed = Camera.main.transform.position;
+        Assert.True((zoomed - Pen.transform.position - new Vector3(0, 21, -36)).magnitude < 1f);
+
+        Run("press zoomOutButton\nwait 3\n");
+        Assert.False(Shows("zoomOutButton"));
+        Assert.True((Camera.main.transform.position - new Vector3(0, 21, -36)).magnitude < 1f);
+
+        var start = (Pen.transform.position - Vector3.zero).magnitude;
+        Run("hold Field 8\n");
+        var attractor = Find<Attractor>().transform.position;
+        Assert.Equal(2f, attractor.y, 3);
+        var xz = new Vector3(attractor.x, 0, attractor.z);
+        Assert.True((new Vector3(Pen.transform.position.x, 0, Pen.transform.position.z) - xz).magnitude < 5f || start < 5f);
+    }
+}
+
+public class HomeRuleTests : Launch
+{
+    static int Count(string pool) => GameObject.Find(pool).transform.Cast<Transform>().Count(t => t.gameObject.activeSelf);
+
+    [Fact]
+    public void DroppingsAndProductsFollowTheAbsenceBands()
+    {
+        Save.Flock(2, agedMins: 20, mealMinsAgo: 10);
+        Start();
+        Run("wait 10\n");
+        var time = TimeManager.Instance;
+        foreach (var (mins, unchi, products, small) in new[] { (14, 0, 0, 0), (15, 2, -1, 0), (59, 2, -1, 10), (60, 4, 2, 20), (1439, 4, 2, 20), (1440, 6, 4, 30) })
+        {
+            SaveManager.Instance.SaveString("key_player_last_login_datetime", time.ToStringForSave(time.Now().AddMinutes(-mins).AddSeconds(-1)));
+            foreach (var pool in new[] { "UnchiPool", "ProductPool", "ProductSmallPool" })
+                foreach (Transform t in GameObject.Find(pool).transform) t.gameObject.SetActive(false);
+            int u = Count("UnchiPool"), p = Count("ProductPool"), s = Count("ProductSmallPool");
+            UnchiManager.Instance.RandomPut(2);
+            ProductManager.Instance.RandomPut(Find<Population>());
+            Assert.Equal(unchi, Count("UnchiPool") - u);
+            if (products >= 0) Assert.Equal(products, Count("ProductPool") - p);
+            else Assert.InRange(Count("ProductPool") - p, 0, 2);
+            Assert.Equal(small, Count("ProductSmallPool") - s);
+        }
+    }
+
+    [Fact]
+    public void ADoubleTapOnTheFieldZoomsBackHome()
+    {
+        Save.Flock(1, agedMins: 20, mealMinsAgo: 10);
+        Start();
+        Run("wait 10\ntap Penguin02(Clone)\ntap Penguin02(Clone)\nwait 3\n");
+        Assert.True(Shows("zoomOutButton"));
+        Run("tap Field\ntap Field\nwait 3\n");
+        Assert.False(Shows("zoomOutButton"));
+    }
+}
