@@ -33,7 +33,7 @@ public abstract class Launch : Fresh
 /// <summary>A save made by hand: a flock of given ages, a balance, a past login.</summary>
 public static class Save
 {
-    public static void Flock(int penguins, int agedMins, int mealMinsAgo, int coins = 20, int lastLoginMinsAgo = 0)
+    public static void Flock(int penguins, double agedMins, double mealMinsAgo, int coins = 20, double lastLoginMinsAgo = 0)
     {
         var time = CommonBratalia.TimeManager.Instance;
         var save = CommonBratalia.SaveManager.Instance;

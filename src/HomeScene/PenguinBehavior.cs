@@ -614,8 +614,8 @@ namespace HomeScene
 		/// <summary>
 		/// The main decision loop. It runs every CheckInterval seconds and tries the checks in
 		/// priority order: dead penguin, meal, attractor, liked-by-other, droppings, production,
-		/// liked penguin, hated penguin, partner, then idle behaviour. Every busy state skips the
-		/// rest of the pass so an action in progress is not overridden.
+		/// liked penguin, hated penguin, partner, another penguin to mate with, then idle behaviour.
+		/// Every busy state skips the rest of the pass so an action in progress is not overridden.
 		/// </summary>
 		IEnumerator corCheckBehaviorSequence ()
 		{
@@ -716,6 +716,14 @@ namespace HomeScene
 				}
 
 				if (curBehaviorType == BehaviorType.PartnerLostStan) {
+					continue;
+				}
+
+				if (curBehaviorType != BehaviorType.AwareOther) {
+					awareOther ();
+				}
+				if (curBehaviorType == BehaviorType.AwareOther) {
+					moveToTarget (BehaviorType.MoveToOther);
 					continue;
 				}
 

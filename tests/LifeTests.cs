@@ -1,0 +1,135 @@
+using System;
+using System.Linq;
+using System.Threading;
+using Backfround;
+using CommonBratalia;
+using HomeScene;
+using UnityEngine;
+using Xunit;
+
+public class LifeTests : Launch
+{
+    static PenguinData[] SavedFlock() => JsonUtility.FromJson<PopulationData>(SaveManager.Instance.LoadString("key_population")).PenguinDatas;
+    static Population Flock => Find<Population>();
+
+    [Fact]
+    public void AnEggHatchesWhenItsAgePassesTheDurationAndGainsALevel()
+    {
+        Save.Flock(1, agedMins: 10 - 1.0 / 60, mealMinsAgo: 10);
+        Start();
+        Run("wait 8\n");
+        Assert.Equal(PoolDefine.PooledObjType.Penguin01, Flock.PenguinList.Single().MyType);
+        Thread.Sleep(2500);
+        Run("wait 4\n");
+        Assert.Equal(PoolDefine.PooledObjType.Penguin02, Flock.PenguinList.Single().MyType);
+        Assert.Equal(2, Flock.PenguinList.Single().Lv);
+        Assert.Contains("\"lv\":2", SaveManager.Instance.LoadString("key_population_lv_table"));
+    }
+
+    [Fact]
+    public void APenguinPastItsLifeSpanComesBackAsAnEggWithItsName()
+    {
+        Save.Flock(1, agedMins: 100000 + 7300, mealMinsAgo: 10);
+        Start();
+        Run("wait 8\n");
+        Assert.Equal(new[] { "Pen" }, Flock.PenguinList.Select(p => p.OwnData.Name));
+        Assert.NotNull(Find<DeadPen>());
+        Run("wait 15\n");
+        var reborn = Flock.PenguinList.Single(p => p.OwnData.Name == "Pen0");
+        Assert.Equal(PoolDefine.PooledObjType.Penguin01, reborn.MyType);
+        Assert.Contains(SavedFlock(), p => p.Name == "Pen0" && TimeManager.Instance.DiffMinutes(TimeManager.Instance.ToDateTime(p.CreatedTimeStr)) < 1);
+    }
+
+    [Fact]
+    public void APenguinUnfedForOverSevenDaysLeavesAGhostAndARareEggComes()
+    {
+        Save.Flock(2, agedMins: 90, mealMinsAgo: 8 * 24 * 60);
+        Start();
+        Run("wait 8\n");
+        Assert.NotNull(Find<DeadPen>());
+        Assert.DoesNotContain(SavedFlock(), p => p.Name.StartsWith("Pen") && p.Name != "Pen");
+        Assert.Equal(PoolDefine.PooledObjType.Penguin01, Flock.PenguinList.Single().MyType);
+        Assert.Single(SavedFlock());
+        Run("wait 15\n");
+        Assert.Single(Flock.PenguinList);
+    }
+
+    [Fact]
+    public void ThePenguinsLiveTogetherAndBreedAChild()
+    {
+        Save.Flock(4, agedMins: 90, mealMinsAgo: 10);
+        UnityEngine.Random.InitState(1);
+        Start();
+        var log = Run("wait 60\n");
+        Assert.DoesNotContain("Exception", log);
+        Assert.Contains("生殖。", log);
+        Assert.Equal(5, Flock.PenguinCount);
+        Assert.Equal(5, SavedFlock().Length);
+        Assert.Contains(SavedFlock(), p => p.Id == 4 && p.Name == "次世代ペンギン");
+    }
+
+    [Fact]
+    public void DayAndNightSetTheMusicTheLightAndTheBackground()
+    {
+        Save.Flock(1, agedMins: 20, mealMinsAgo: 10);
+        Start();
+        Run("wait 8\n");
+        bool day = OneDayTimeManager.Instance.IsDay();
+        Assert.Equal(day ? 0.66f : 0.466f, LightManager.Instance.GetLight().intensity);
+        var bgm = GameObject.Find("BgmUnits").GetComponent<AudioSource>();
+        Assert.Equal(day ? SoundBgmDefine.DayBgm : SoundBgmDefine.NightBgm, bgm.clip.name);
+        Assert.True(bgm.isPlaying && bgm.loop);
+        var gradient = Find<Coffee.UIEffects.GradientColor>();
+        Assert.Equal(day ? 0.6f : 0.05f, gradient.colorTop.r, 3);
+    }
+
+    [Fact]
+    public void AShortResumeAddsDroppingsAndALongOneStartsAgain()
+    {
+        Save.Flock(1, agedMins: 20, mealMinsAgo: 10);
+        Start();
+        Run("wait 8\n");
+        var time = TimeManager.Instance;
+        SaveManager.Instance.SaveString("key_player_last_login_datetime", time.ToStringForSave(time.Now().AddMinutes(-30.5)));
+        Run("pause\nresume\n");
+        Assert.NotNull(Find<HomeManager>());
+        Assert.Equal(3, SaveManager.Instance.LoadInt("key_player_login_count", 0));
+        Assert.Equal(0, Common.PlayerLoginDateTimeManager.Instance.MinsFromLastLogin());
+        Assert.True(Button("footerButtons[1]").interactable);
+
+        SaveManager.Instance.SaveString("key_player_last_login_datetime", time.ToStringForSave(time.Now().AddMinutes(-31)));
+        Run("pause\nresume\nwait 0.1\n");
+        Assert.NotNull(Find<LogoScene.LogoManager>());
+        Assert.Null(Find<HomeManager>());
+        Run("wait 10\n");
+        Assert.NotNull(Find<HomeManager>());
+        Assert.Equal(4, SaveManager.Instance.LoadInt("key_player_login_count", 0));
+    }
+}
+
+public class LifeRuleTests : Fresh
+{
+    static readonly PenguinUtil util = new GameObject("util").AddComponent<PenguinUtil>();
+    static readonly PenguinDnaElement dna = new PenguinDnaElement(Color.white, Color.white, Color.white, PenguinDnaSetting.ShaderType.Standard, 1f,
+        Product.ProductType.Blue, 1, Penguin.HiddenType.Normal, 10, 60, 600);
+    static DateTime Ago(double mins) => DateTime.Now.AddMinutes(-mins);
+
+    [Fact]
+    public void FormsAndDeathFollowTheDnaDurations()
+    {
+        Assert.Equal(PoolDefine.PooledObjType.Penguin01, util.GetPenguinType(Ago(9.9), dna));
+        Assert.Equal(PoolDefine.PooledObjType.Penguin02, util.GetPenguinType(Ago(10.1), dna));
+        Assert.Equal(PoolDefine.PooledObjType.Penguin03, util.GetPenguinType(Ago(60.1), dna));
+        Assert.Equal(600f, util.GetChangeFormDurSec(PoolDefine.PooledObjType.Penguin01, dna));
+        Assert.Equal(36000f, util.GetChangeFormDurSec(PoolDefine.PooledObjType.Penguin03, dna));
+        Assert.False(util.IsDeath(Ago(599.9), dna));
+        Assert.True(util.IsDeath(Ago(600.1), dna));
+    }
+
+    [Fact]
+    public void HungerKillsOnlyAfterMoreThanSevenDays()
+    {
+        Assert.False(util.IsDeathByHungry(Ago(7 * 24 * 60 + 30)));
+        Assert.True(util.IsDeathByHungry(Ago(8 * 24 * 60 + 1)));
+    }
+}
