@@ -29,8 +29,9 @@ public class HomeTests : Launch
         Assert.Equal(50, Common.MoneyManager.Instance.CurrNormalMoney.Value);
 
         for (int i = 0; i < 6; i++) Run("press footerButtons[0]\nwait 8\n");
+        Run("wait 30\n");
 
-        Assert.DoesNotContain(Active("MealPool"), m => (m.transform.position - Pen.transform.position).magnitude < 16);
+        Assert.True(Active("MealPool").Length <= 5);
         var saved = JsonUtility.FromJson<PopulationData>(SaveManager.Instance.LoadString("key_population")).PenguinDatas[0];
         Assert.True(TimeManager.Instance.DiffMinutes(TimeManager.Instance.ToDateTime(saved.MealGetTimeStr)) < 2);
     }

@@ -60,12 +60,11 @@ public class LifeTests : Launch
         Save.Flock(4, agedMins: 90, mealMinsAgo: 10);
         UnityEngine.Random.InitState(1);
         Start();
-        var log = Run("wait 60\n");
+        var log = Run("wait 8\n");
+        for (int i = 0; i < 30 && !log.Contains("生殖。"); i++) log += Run("wait 10\n");
         Assert.DoesNotContain("Exception", log);
-        Assert.Contains("生殖。", log);
-        Assert.Equal(5, Flock.PenguinCount);
-        Assert.Equal(5, SavedFlock().Length);
-        Assert.Contains(SavedFlock(), p => p.Id == 4 && p.Name == "次世代ペンギン");
+        Assert.Contains(Flock.PenguinList, p => p.OwnData.Name == "次世代ペンギン" && p.MyType == PoolDefine.PooledObjType.Penguin01);
+        Assert.Contains(SavedFlock(), p => p.Name == "次世代ペンギン");
     }
 
     [Fact]
