@@ -12,7 +12,8 @@ namespace Host
 {
     /// <summary>
     /// Starts the game from its first scene and reads commands between frames:
-    /// wait SECONDS, press NAME, tap NAME, hold NAME SECONDS, type TEXT, pause, resume, show, quit.
+    /// wait SECONDS, press NAME, tap NAME, hold NAME SECONDS, drag NAME DX DY, type TEXT, pause,
+    /// resume, show, quit.
     /// </summary>
     public static class Program
     {
@@ -68,6 +69,10 @@ namespace Host
                     var i = arg.LastIndexOf(' ');
                     Touch(arg.Substring(0, i), float.Parse(arg.Substring(i + 1), CultureInfo.InvariantCulture));
                     break;
+                case "drag":
+                    var d = arg.Split(' ');
+                    Drag(string.Join(" ", d.Take(d.Length - 2)), float.Parse(d[d.Length - 2], CultureInfo.InvariantCulture), float.Parse(d[d.Length - 1], CultureInfo.InvariantCulture));
+                    break;
                 case "type": Say(StandIn.Type(arg)); break;
                 case "pause": StandIn.Pause(true); StandIn.Frame(); break;
                 case "resume": StandIn.Pause(false); StandIn.Frame(); break;
@@ -76,6 +81,20 @@ namespace Host
                 default: Say("unknown command: " + line); break;
             }
             return true;
+        }
+
+        /// <summary>A finger put on the object's screen point and moved by (dx, dy) over ten frames.</summary>
+        static void Drag(string name, float dx, float dy)
+        {
+            var point = StandIn.ScreenPointOf(name);
+            if (point == null) { Say("nothing active named " + name); return; }
+            var step = new Vector2(dx, dy) / 10f;
+            Input.Feed(point.Value, TouchPhase.Began);
+            for (int i = 1; i <= 10; i++) Input.Feed(point.Value + step * i, TouchPhase.Moved);
+            Input.Feed(point.Value + step * 10, TouchPhase.Ended);
+            Say("drag " + name + " from " + point.Value + " by " + dx + "," + dy);
+            while (Input.Pending) StandIn.Frame();
+            StandIn.Frame();
         }
 
         /// <summary>A finger on the object's screen point: a tap, or a touch held for seconds.</summary>

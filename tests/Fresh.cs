@@ -14,6 +14,7 @@ public abstract class Fresh : IDisposable
     {
         Environment.SetEnvironmentVariable("UNITY_DATA_DIR", SaveDir);
         StandIn.Reset();
+        UnityEngine.Random.InitState(1);
     }
 
     public void Dispose()

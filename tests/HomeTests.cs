@@ -73,12 +73,12 @@ public class HomeTests : Launch
         Assert.False(Shows("zoomOutButton"));
         Assert.True((Camera.main.transform.position - new Vector3(0, 21, -36)).magnitude < 1f);
 
-        var start = (Pen.transform.position - Vector3.zero).magnitude;
+        Pen.transform.position = new Vector3(10, 0, 0);
         Run("hold Field 8\n");
         var attractor = Find<Attractor>().transform.position;
         Assert.Equal(2f, attractor.y, 3);
         var xz = new Vector3(attractor.x, 0, attractor.z);
-        Assert.True((new Vector3(Pen.transform.position.x, 0, Pen.transform.position.z) - xz).magnitude < 5f || start < 5f);
+        Assert.True((new Vector3(Pen.transform.position.x, 0, Pen.transform.position.z) - xz).magnitude < 5f);
     }
 }
 

@@ -29,7 +29,13 @@ namespace UnityEngine
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
-        public Transform Find(string n) => children.FirstOrDefault(c => c.name == n && !c.destroyed);
+        /// <summary>A child by name, or a descendant by a path of names separated by '/'.</summary>
+        public Transform Find(string n)
+        {
+            var slash = n.IndexOf('/');
+            if (slash >= 0) return Find(n.Substring(0, slash))?.Find(n.Substring(slash + 1));
+            return children.FirstOrDefault(c => c.name == n && !c.destroyed);
+        }
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
