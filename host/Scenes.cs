@@ -93,7 +93,6 @@ namespace Host
             foreach (var b in new[] { "infoButton", "cameraButton", "penNameEditButton", "zoomOutButton", "nameDispTypeChangeButton" })
                 Button(Child(ui, b + "Group"), b);
             Obj("MealManager", typeof(MealManager));
-            Obj("ItemPutManager", typeof(ItemPutManager));
             var put = Obj("ItemPutUI", typeof(ItemPutUI));
             var penSelect = Child(put, "penSelectGroup");
             Button(penSelect, "nextPenButton");
@@ -101,7 +100,8 @@ namespace Host
             var rotate = Child(put, "rotateGroup");
             Button(rotate, "rightRotButton");
             Button(rotate, "leftRotButton");
-            Child(Obj("defaultParent"), "Cursor", typeof(HomeScene.Cursor));
+            var cursor = Child(Obj("defaultParent"), "Cursor", typeof(HomeScene.Cursor));
+            Wire(Obj("ItemPutManager", typeof(ItemPutManager)), typeof(ItemPutManager), "cursor", cursor.GetComponent<HomeScene.Cursor>());
             Obj("MoneyScore", typeof(MoneyScore));
             Obj("ImageDialog", typeof(ImageDialog), typeof(CanvasGroup));
             Obj("AdPresentManager", typeof(AdPresentManager));
@@ -160,7 +160,7 @@ namespace Host
             Obj("ItemShopManager", typeof(ItemShopManager));
             var scroll = Child(Obj("ShopScrollView", typeof(ShopScrollView)), "ScrollRect", typeof(ScrollRect));
             scroll.GetComponent<ScrollRect>().horizontal = false;
-            Child(scroll, "Content", typeof(RectTransform), typeof(InfiniteScroll), typeof(InfiniteScrollLimited));
+            Child(scroll, "infiniteScroll", typeof(RectTransform), typeof(InfiniteScroll), typeof(InfiniteScrollLimited));
             Obj("TipsManager", typeof(TipsManager));
         }
 
@@ -293,6 +293,7 @@ namespace Host
             var box = col.GetComponent<BoxCollider>();
             box.size = size;
             box.center = new Vector3(0, size.y / 2, 0);
+            Wire(go, typeof(Equipment.Furniture), "boxCollider", box);
         }
     }
 }

@@ -51,7 +51,7 @@ public class ShopTests : Launch
         Assert.Equal("sold\nout", NodeText(5, "iconCover/txtCoverMessage"));
         Assert.False(Buyable(5));
 
-        var content = (RectTransform)GameObject.Find("Content").transform;
+        var content = (RectTransform)GameObject.Find("infiniteScroll").transform;
         content.anchoredPosition = new Vector2(0, 700);
         Run("wait 1.1\n");
         Assert.Equal("Winter cap", NodeText(0, "txtItemName"));

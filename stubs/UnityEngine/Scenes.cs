@@ -128,7 +128,7 @@ namespace UnityEngine
         }
 
         /// <summary>Gives each empty serialized reference an object: the member named after the
-        /// field, else a component of its type on the same object, else the only member with one,
+        /// field, else a component of its type on the same object, else the only root with one,
         /// else (in a scene) a new blank child named after the field. Sprites and other assets are
         /// blank. A prefab's composer makes its parts, so only they are looked up.</summary>
         static void Fill(List<GameObject> members, bool create)
@@ -175,7 +175,8 @@ namespace UnityEngine
             if (!allowOwn) return null;
             var own = owner.GetComponent(type);
             if (own != null) return own;
-            return candidates.Count == 1 ? candidates[0].GetComponent(type) : null;
+            var roots = candidates.Where(g => g.transform.parent == null).ToList();
+            return roots.Count == 1 ? roots[0].GetComponent(type) : null;
         }
 
         static Object NewPart(Type type, string field, Component owner, List<GameObject> members)
