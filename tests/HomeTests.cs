@@ -32,6 +32,7 @@ public class HomeTests : Launch
         Run("wait 30\n");
 
         Assert.True(Active("MealPool").Length <= 5);
+        Assert.NotEmpty(Active("ProductPool").Concat(Active("ProductSmallPool")).Concat(Active("UnchiPool")));
         var saved = JsonUtility.FromJson<PopulationData>(SaveManager.Instance.LoadString("key_population")).PenguinDatas[0];
         Assert.True(TimeManager.Instance.DiffMinutes(TimeManager.Instance.ToDateTime(saved.MealGetTimeStr)) < 2);
     }
@@ -50,6 +51,8 @@ public class HomeTests : Launch
         Run("press footerButtons[1]\nwait 2\n");
         Assert.Empty(Active("UnchiPool"));
         Assert.False(Button("footerButtons[1]").interactable);
+        UnchiManager.Instance.CreateUnchi(Unchi.UnchiType.Normal, Pen.transform, Vector3.forward);
+        Assert.True(Button("footerButtons[1]").interactable);
 
         Run("tap Product(Clone)\nwait 2\n");
         Assert.Empty(Active("ProductPool"));

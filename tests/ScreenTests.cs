@@ -113,7 +113,9 @@ public class ScreenTests : Launch
         Run("press languageButton\nwait 0.1\npress languageButtons[1]\nwait 10\n");
         Assert.Equal(1, SaveManager.Instance.LoadInt("key_setting_language", -1));
         Assert.True(Shows("descriptionText: 来照顾企鹅吧。"));
-        Run("press confirmButton\npress footerButtons[2]\n");
+        Run("press confirmButton\npress adPresentButton\n");
+        Assert.True(Shows("mainText: 观看视频领取礼物吗？"));
+        Run("press closeButton\npress footerButtons[2]\n");
         Assert.True(Shows("buyLabel: 交換"));
         Assert.Contains(IngameTextManager.Instance.ItemShop.Tips, t => Shows("textTips: " + t));
         Assert.Contains("蝴蝶结", Common.ItemNameTable.Instance.GetName(101));
