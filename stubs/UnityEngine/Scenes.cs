@@ -26,7 +26,6 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static Scene GetSceneByName(string name) => new Scene { name = name };
-        public static Scene GetActiveScene() => new Scene { name = Engine.ActiveSceneName };
 
         public static void LoadScene(string sceneName)
         {

@@ -25,8 +25,6 @@ namespace UnityEngine
 
         public Transform parent { get => parentTransform; set => SetParent(value); }
         public Transform root => parentTransform == null ? this : parentTransform.root;
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         /// <summary>A child by name, or a descendant by a path of names separated by '/'.</summary>
@@ -78,10 +76,8 @@ namespace UnityEngine
             set => localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
         }
 
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 eulerAngles => rotation.eulerAngles;
         public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -102,8 +98,6 @@ namespace UnityEngine
             if (dir.sqrMagnitude < 1e-12f) return;
             rotation = Quaternion.LookRotation(dir, Vector3.up);
         }
-
-        public void LookAt(Transform target) => LookAt(target.position);
     }
 
     public class RectTransform : Transform
