@@ -224,8 +224,6 @@ namespace UnityEngine
                 var cc = CloneTree(child.gameObject, map, pairs);
                 cc.transform.parentTransform = go.transform;
                 go.transform.children.Add(cc.transform);
-                Engine.objects.Remove(cc);
-                Engine.objects.Add(cc);
             }
             return go;
         }
