@@ -11,7 +11,6 @@ public class HomeTests : Launch
 
     static Penguin Pen => Find<Population>().PenguinList[0];
     static PenguinBehavior Behavior => Pen.GetComponentInChildren<PenguinBehavior>();
-    static GameObject[] Active(string pool) => GameObject.Find(pool).transform.Cast<Transform>().Select(t => t.gameObject).Where(g => g.activeSelf).ToArray();
 
     [Fact]
     public void AMealIsPaidAboveFiftyCoinsAndEatenByAHungryPenguin()
@@ -33,7 +32,7 @@ public class HomeTests : Launch
 
         Assert.True(Active("MealPool").Length <= 5);
         Assert.NotEmpty(Active("ProductPool").Concat(Active("ProductSmallPool")).Concat(Active("UnchiPool")));
-        var saved = JsonUtility.FromJson<PopulationData>(SaveManager.Instance.LoadString("key_population")).PenguinDatas[0];
+        var saved = SavedFlock()[0];
         Assert.True(TimeManager.Instance.DiffMinutes(TimeManager.Instance.ToDateTime(saved.MealGetTimeStr)) < 2);
     }
 
@@ -87,7 +86,7 @@ public class HomeTests : Launch
 
 public class HomeRuleTests : Launch
 {
-    static int Count(string pool) => GameObject.Find(pool).transform.Cast<Transform>().Count(t => t.gameObject.activeSelf);
+    static int Count(string pool) => Active(pool).Length;
 
     [Fact]
     public void DroppingsAndProductsFollowTheAbsenceBands()

@@ -28,6 +28,13 @@ public abstract class Launch : Fresh
         GameObject.Find(name).GetComponent<UnityEngine.UI.Button>();
 
     protected static bool Shows(string text) => StandIn.Show().Any(line => line.Contains(text));
+
+    protected static HomeScene.PenguinData[] SavedFlock() =>
+        JsonUtility.FromJson<HomeScene.PopulationData>(CommonBratalia.SaveManager.Instance.LoadString("key_population")).PenguinDatas;
+
+    /// <summary>The active objects of a pool, by the pool's parent name.</summary>
+    protected static GameObject[] Active(string pool) =>
+        GameObject.Find(pool).transform.Cast<Transform>().Select(t => t.gameObject).Where(g => g.activeSelf).ToArray();
 }
 
 /// <summary>A save made by hand: a flock of given ages, a balance, a past login.</summary>

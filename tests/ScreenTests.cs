@@ -7,7 +7,7 @@ using Xunit;
 
 public class ScreenTests : Launch
 {
-    static PenguinData SavedPen() => JsonUtility.FromJson<PopulationData>(SaveManager.Instance.LoadString("key_population")).PenguinDatas[0];
+    static PenguinData SavedPen() => SavedFlock()[0];
 
     [Fact]
     public void ANameIsTypedSavedAndShownOnTheLabel()

@@ -13,7 +13,7 @@ public class StartTests : Launch
         Start();
         Run("wait 10\n");
 
-        var flock = JsonUtility.FromJson<PopulationData>(SaveManager.Instance.LoadString("key_population")).PenguinDatas;
+        var flock = SavedFlock();
         Assert.Single(flock);
         Assert.Equal(20, SaveManager.Instance.LoadInt("key_normal_money", 0));
         Assert.Null(Find<Title>());

@@ -146,13 +146,13 @@ namespace UnityEngine
                                 if ((Object)list[k] == null)
                                 {
                                     var part = f.Name + "[" + k + "]";
-                                    list[k] = Find(elem, part, c, members, false) ?? (create || JsonUtility.Blank(elem, part) != null ? NewPart(elem, part, c, members) : null);
+                                    list[k] = Find(elem, part, c, members, false) ?? NewPart(elem, part, c, members, create);
                                 }
                             f.SetValue(c, list);
                         }
                         else if (typeof(Object).IsAssignableFrom(f.FieldType) && (Object)f.GetValue(c) == null)
                             f.SetValue(c, Find(f.FieldType, f.Name, c, members)
-                                ?? (create || JsonUtility.Blank(f.FieldType, f.Name) != null ? NewPart(f.FieldType, f.Name, c, members) : null));
+                                ?? NewPart(f.FieldType, f.Name, c, members, create));
                     }
                 }
         }
@@ -178,10 +178,11 @@ namespace UnityEngine
             return roots.Count == 1 ? roots[0].GetComponent(type) : null;
         }
 
-        static Object NewPart(Type type, string field, Component owner, List<GameObject> members)
+        /// <summary>A blank asset, or (when create is set) a new blank part named after the field.</summary>
+        static Object NewPart(Type type, string field, Component owner, List<GameObject> members, bool create)
         {
             var blank = JsonUtility.Blank(type, field);
-            if (blank != null) return blank;
+            if (blank != null || !create) return blank;
             if (typeof(ScriptableObject).IsAssignableFrom(type)) return ScriptableObject.CreateInstance(type);
             var go = new GameObject(field) { isFiller = true };
             go.transform.SetParent(owner.transform, false);
