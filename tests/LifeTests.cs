@@ -9,17 +9,16 @@ using Xunit;
 
 public class LifeTests : Launch
 {
-    static PenguinData[] SavedFlock() => JsonUtility.FromJson<PopulationData>(SaveManager.Instance.LoadString("key_population")).PenguinDatas;
     static Population Flock => Find<Population>();
 
     [Fact]
     public void AnEggHatchesWhenItsAgePassesTheDurationAndGainsALevel()
     {
-        Save.Flock(1, agedMins: 10 - 1.0 / 60, mealMinsAgo: 10);
+        Save.Flock(1, agedMins: 10 - 2.5 / 60, mealMinsAgo: 10);
         Start();
         Run("wait 8\n");
         Assert.Equal(PoolDefine.PooledObjType.Penguin01, Flock.PenguinList.Single().MyType);
-        Thread.Sleep(2500);
+        Thread.Sleep(4000);
         Run("wait 4\n");
         Assert.Equal(PoolDefine.PooledObjType.Penguin02, Flock.PenguinList.Single().MyType);
         Assert.Equal(2, Flock.PenguinList.Single().Lv);
