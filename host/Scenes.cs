@@ -107,6 +107,9 @@ namespace Host
             Obj("AdPresentManager", typeof(AdPresentManager));
             var adUi = Obj("AdPresentUI", typeof(AdPresentUI));
             Wire(adUi, typeof(AdPresentUI), "button", Button(adUi, "adPresentButton").GetComponent<Button>());
+            var timeLabel = Child(adUi, "timeLabel");
+            Text(timeLabel, "timeText");
+            Child(timeLabel, "coron");
             Obj("Title", typeof(Title));
             Obj("LoginBonusManager", typeof(LoginBonusManager));
             Obj("PlayerShareScreenShotManager", typeof(PlayerShareScreenShotManager));

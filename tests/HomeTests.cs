@@ -111,6 +111,25 @@ public class HomeRuleTests : Launch
     }
 
     [Fact]
+    public void WhileAFingerIsHeldPenguinsGoToItRatherThanMate()
+    {
+        Save.Flock(2, agedMins: 90, mealMinsAgo: 10);
+        Start();
+        Run("wait 10\n");
+        var pens = Find<Population>().PenguinList;
+        for (int i = 0; i < 2; i++)
+        {
+            pens[i].transform.position = new Vector3(10, 0, 10 * i);
+            typeof(PenguinBehavior).GetField("rateReproduction", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(pens[i].GetComponentInChildren<PenguinBehavior>(), 1f);
+        }
+        Run("hold Field 8\n");
+        var attractor = Find<Attractor>().transform.position;
+        Assert.Equal(2, pens.Count);
+        Assert.All(pens, pen => Assert.True((pen.transform.position - new Vector3(attractor.x, pen.transform.position.y, attractor.z)).magnitude < 5f));
+    }
+
+    [Fact]
     public void ADoubleTapOnTheFieldZoomsBackHome()
     {
         Save.Flock(1, agedMins: 20, mealMinsAgo: 10);

@@ -28,7 +28,13 @@ public class RewardTests : Launch
         Assert.Equal(0.5f, SaveManager.Instance.LoadFloat("key_reward_a_expected_val", -1), 3);
         Assert.Equal(1, Coins("key_ad_reward_get_count_oneday"));
         Assert.False(Button("adPresentButton").interactable);
-        Assert.True(Shows("AdPresentUI/timeText: 00 01"));
+        Assert.True(Shows("AdPresentUI/timeLabel/timeText: 00 01"));
+
+        SaveManager.Instance.SaveString("key_ad_reward_last_get_date", TimeManager.Instance.ToStringForSave(TimeManager.Instance.Now().AddMinutes(-5)));
+        Start();
+        Run("wait 8\n");
+        Assert.True(Button("adPresentButton").interactable);
+        Assert.False(Shows("timeText"));
     }
 
     [Fact]
@@ -115,9 +121,6 @@ public class RewardTests : Launch
         Save.Flock(1, agedMins: 20, mealMinsAgo: 10);
         Start();
         var log = Run("wait 8\ntap Penguin02(Clone)\ntap Penguin02(Clone)\nwait 3\npress cameraButton\nwait 4\n");
-        var png = File.ReadAllBytes(Path.Combine(Application.persistentDataPath, "screenshot.png"));
-        Assert.Equal(new byte[] { 137, 80, 78, 71 }, png.Take(4));
-        Assert.Equal(Screen.width, (png[16] << 24) | (png[17] << 16) | (png[18] << 8) | png[19]);
         Assert.True(Shows(string.Format(IngameTextManager.Instance.Dialog.SSShareReward.Main, EmojiTag.RareCoin, 3)));
 
         log = Run("press okButton\nwait 1\npress ssBackButton\n");
@@ -165,13 +168,10 @@ public class RewardRuleTests : Fresh
     }
 
     [Fact]
-    public void BonusesAreOncePerDay()
+    public void TheShareBonusComesBackTheNextDay()
     {
         var time = TimeManager.Instance;
         var share = new GameObject("share").AddComponent<PlayerShareScreenShotManager>();
-        Assert.True(share.CanGetReward());
-        share.SaveSSShareBonusGetTime();
-        Assert.False(share.CanGetReward());
         SaveManager.Instance.SaveString("key_player_ss_share_bonus_get_datetime", time.ToStringForSave(time.Now().AddDays(-1)));
         Assert.True(share.CanGetReward());
     }

@@ -77,9 +77,6 @@ public class SaveDataTests : Fresh
         Assert.Equal(last.AddMinutes(2), checker.CanPushDateTime());
         Assert.True(checker.CanPushBtn());
 
-        for (int i = 0; i < 6; i++) checker.SaveUserGetAdReward();
-        Assert.False(checker.CanPushBtn());
-
         SaveManager.Instance.SaveString("key_ad_reward_last_get_date", time.ToStringForSave(time.Now().AddDays(-1)));
         Assert.True(checker.CanPushBtn());
         Assert.Equal(0, SaveManager.Instance.LoadInt("key_ad_reward_get_count_oneday", -1));

@@ -19,16 +19,9 @@ public class ScreenTests : Launch
         Run("type Penelope the Great\npress textOkButton\n");
         Assert.Equal("Penelope t", SavedPen().Name);
         Assert.True(Shows("nameText: Penelope t"));
-    }
 
-    [Fact]
-    public void JapaneseNamesAreAtMostSixCharacters()
-    {
-        Save.Flock(1, agedMins: 20, mealMinsAgo: 10);
-        SaveManager.Instance.SaveInt("key_setting_language", 0);
         IngameTextManager.Instance.ChangeLanguage(IngameTextManager.Language.Japanese);
-        Start();
-        Run("wait 8\ntap Penguin02(Clone)\ntap Penguin02(Clone)\nwait 3\npress penNameEditButton\ntype ペンギンのペン太郎\npress textOkButton\n");
+        Run("press penNameEditButton\ntype ペンギンのペン太郎\npress textOkButton\n");
         Assert.Equal("ペンギンのペ", SavedPen().Name);
     }
 

@@ -719,14 +719,6 @@ namespace HomeScene
 					continue;
 				}
 
-				if (curBehaviorType != BehaviorType.AwareOther) {
-					awareOther ();
-				}
-				if (curBehaviorType == BehaviorType.AwareOther) {
-					moveToTarget (BehaviorType.MoveToOther);
-					continue;
-				}
-
 				if (curBehaviorType == BehaviorType.RandomProduction) {
 					continue;
 				}
@@ -822,6 +814,14 @@ namespace HomeScene
 				}
 
 				if (curBehaviorType == BehaviorType.PartnerLostStan) {
+					continue;
+				}
+
+				if (curBehaviorType != BehaviorType.AwareOther) {
+					awareOther ();
+				}
+				if (curBehaviorType == BehaviorType.AwareOther) {
+					moveToTarget (BehaviorType.MoveToOther);
 					continue;
 				}
 
