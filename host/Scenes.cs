@@ -161,9 +161,11 @@ namespace Host
         static void Shop()
         {
             Obj("ItemShopManager", typeof(ItemShopManager));
-            var scroll = Child(Obj("ShopScrollView", typeof(ShopScrollView)), "ScrollRect", typeof(ScrollRect));
+            var scroll = Child(Obj("ShopScrollView", typeof(ShopScrollView)), "ScrollRect", typeof(RectTransform), typeof(ScrollRect));
+            scroll.transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+            ((RectTransform)scroll.transform).sizeDelta = new Vector2(600, 800);
             scroll.GetComponent<ScrollRect>().horizontal = false;
-            Child(scroll, "infiniteScroll", typeof(RectTransform), typeof(InfiniteScroll), typeof(InfiniteScrollLimited));
+            scroll.GetComponent<ScrollRect>().content = (RectTransform)Child(scroll, "infiniteScroll", typeof(RectTransform), typeof(InfiniteScroll), typeof(InfiniteScrollLimited)).transform;
             Obj("TipsManager", typeof(TipsManager));
         }
 

@@ -43,7 +43,7 @@ public class ShopTests : Launch
     }
 
     [Fact]
-    public void LimitedItemsFollowTheirDatesAndNodesAreRecycledWhileScrolling()
+    public void LimitedItemsFollowTheirDatesAndADragScrollsTheListBothWays()
     {
         Save.Flock(1, agedMins: 20, mealMinsAgo: 10, coins: 200);
         Start();
@@ -51,9 +51,7 @@ public class ShopTests : Launch
         Assert.Equal("sold\nout", NodeText(5, "iconCover/txtCoverMessage"));
         Assert.False(Buyable(5));
 
-        var content = (RectTransform)GameObject.Find("infiniteScroll").transform;
-        content.anchoredPosition = new Vector2(0, 700);
-        Run("wait 1.1\n");
+        Run("drag ScrollRect 0 700\nwait 1.1\n");
         Assert.Equal("Winter cap", NodeText(0, "txtItemName"));
         Assert.True(Buyable(0));
         Assert.False(GameObject.Find("ShopScrollNode_0").transform.Find("iconCover").gameObject.activeSelf);
@@ -61,6 +59,9 @@ public class ShopTests : Launch
         Assert.Equal("Snow rug", NodeText(1, "txtItemName"));
         Assert.Equal("coming\nsoon", NodeText(1, "iconCover/txtCoverMessage"));
         Assert.False(Buyable(1));
+
+        Run("drag ScrollRect 0 -700\n");
+        Assert.Equal("Cap", NodeText(0, "txtItemName"));
     }
 
     [Fact]

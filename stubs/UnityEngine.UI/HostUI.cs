@@ -43,10 +43,12 @@ namespace UnityEngine
             return "typed " + field.text;
         }
 
-        /// <summary>The screen point of the active object of that name (its collider's centre).</summary>
+        /// <summary>The screen point of the active object of that name (its collider's centre); a UI
+        /// object's position is already on the screen.</summary>
         public static Vector2? ScreenPointOf(string name)
         {
             var go = Engine.LiveObjects().FirstOrDefault(g => g.activeInHierarchy && Named(g.transform, name));
+            if (go != null && go.transform is RectTransform) return new Vector2(go.transform.position.x, go.transform.position.y);
             if (go == null || Camera.main == null) return null;
             var col = go.GetComponent<Collider>();
             var p = Camera.main.WorldToScreenPoint(col != null ? col.World().Center : go.transform.position);
