@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using Backfround;
 using Common;
@@ -215,8 +216,9 @@ namespace Host
             });
             foreach (var hat in new[] { "HatCap", "HatStraw", "HatCrown", "HatRibbon" })
                 StandIn.Prefab(hat, go => { Add<Hat>(go); Add<HatPosFixer>(go); Add<HatRotFixer>(go); });
-            StandIn.Prefab("Igloo", go => Furniture(go, new Vector3(4, 3, 4)));
-            StandIn.Prefab("Snowman", go => Furniture(go, new Vector3(2, 4, 2)));
+            StandIn.Prefab("Igloo", go => Wire(go, typeof(Equipment.Furniture), "boxCollider", Furniture<Equipment.Furniture>(go, new Vector3(4, 3, 4))[0]));
+            StandIn.Prefab("Snowman", go => Wire(go, typeof(Equipment.ComplexFurniture), "boxColliders",
+                Furniture<Equipment.ComplexFurniture>(go, new Vector3(2, 2.6f, 2), new Vector3(1.4f, 1.4f, 1.4f))));
             StandIn.Prefab("BlueRug", go => { Add<Carpet>(go); Add<MeshRenderer>(go).sharedMaterial = Mat("rug"); });
             StandIn.Prefab("PenNameLabel", go =>
             {
@@ -288,17 +290,23 @@ namespace Host
             Wire(emo, typeof(PenguinEmotion), "bodyTran", body.transform);
         }
 
-        static void Furniture(GameObject go, Vector3 size)
+        /// <summary>A piece whose body is boxes of these sizes, each standing on the one before.</summary>
+        static BoxCollider[] Furniture<T>(GameObject go, params Vector3[] sizes) where T : Equipment.Furniture
         {
-            Add<Equipment.Furniture>(go);
+            Add<T>(go);
             Add<MeshRenderer>(go).sharedMaterial = Mat("furniture");
-            var col = Child(go, "colTran", typeof(BoxCollider));
+            var col = Child(go, "colTran");
             col.layer = (int)HomeSetting.ObjectLayer.Furniture;
             col.tag = HomeSetting.TagFurniture;
-            var box = col.GetComponent<BoxCollider>();
-            box.size = size;
-            box.center = new Vector3(0, size.y / 2, 0);
-            Wire(go, typeof(Equipment.Furniture), "boxCollider", box);
+            float y = 0;
+            return sizes.Select(size =>
+            {
+                var box = Add<BoxCollider>(col);
+                box.size = size;
+                box.center = new Vector3(0, y + size.y / 2, 0);
+                y += size.y;
+                return box;
+            }).ToArray();
         }
     }
 }

@@ -122,6 +122,23 @@ public class ShopTests : Launch
     }
 
     [Fact]
+    public void ASnowmanIsRefusedWhereItsHeadAloneOverlapsAnotherPiece()
+    {
+        Save.Flock(1, agedMins: 20, mealMinsAgo: 10, coins: 200);
+        Start();
+        Run("wait 8\npress footerButtons[2]\npress ShopScrollNode_3/buyButton\nwait 4\npress footerButtons[3]\npress slot0\n");
+        Find<Population>().PenguinList.Single().transform.position = new Vector3(-10, 0, 10);
+        var above = new GameObject("above", typeof(BoxCollider)) { layer = (int)HomeSetting.ObjectLayer.Furniture };
+        above.transform.position = new Vector3(0, 3.3f, 0);
+        above.GetComponent<BoxCollider>().size = Vector3.one;
+        Run("wait 0.5\n");
+        Assert.IsType<Equipment.ComplexFurniture>(Find<Equipment.Furniture>());
+        Assert.False(Button("decideButton").interactable);
+        Run("drag Field 250 0\nwait 0.5\n");
+        Assert.True(Button("decideButton").interactable);
+    }
+
+    [Fact]
     public void CancelPutsThingsBack()
     {
         Save.Flock(1, agedMins: 20, mealMinsAgo: 10, coins: 200);
