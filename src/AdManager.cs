@@ -43,6 +43,7 @@ public class AdManager : SingletonMonoBehaviour<AdManager> {
     
     //メインスレッド以外で動かそうとするとエラーになってしまうので、
     //コールバックはキューにして、メインスレッドで実行させる
+    // The SDK's threads add and Update removes, so each access to the list holds its lock.
     private List<int> actionQueue = new List<int>();
 
     public bool IsReadyAdMovie {
@@ -61,23 +62,23 @@ public class AdManager : SingletonMonoBehaviour<AdManager> {
         adfuri = obj.GetComponent<AdfurikunMovieRewardUtility>();
         // Handlers are set before initialization, so no early events are missed.
         adfuri.onPrepareSuccess = _ => {
-            actionQueue.Add((int)ActionType.Prepared);
+            lock (actionQueue) actionQueue.Add((int)ActionType.Prepared);
         };
  
         adfuri.onStartPlaying = (_,__) => {
-            actionQueue.Add((int)ActionType.Started);
+            lock (actionQueue) actionQueue.Add((int)ActionType.Started);
         };
         
         adfuri.onFinishPlaying = (_, __) => {
-            actionQueue.Add((int)ActionType.Finished);
+            lock (actionQueue) actionQueue.Add((int)ActionType.Finished);
         };
 
         adfuri.onFailedPlaying = (_,__) => {
-            actionQueue.Add((int)ActionType.Failed);
+            lock (actionQueue) actionQueue.Add((int)ActionType.Failed);
         };
 
         adfuri.onCloseAd = (_, __) => {
-            actionQueue.Add((int)ActionType.UserClose);
+            lock (actionQueue) actionQueue.Add((int)ActionType.UserClose);
         };
 
         try {
@@ -103,7 +104,8 @@ public class AdManager : SingletonMonoBehaviour<AdManager> {
 
         // Handles one queued event per frame, so a burst of events is delivered over several
         // frames in order.
-        int actionType = actionQueue[0];
+        int actionType;
+        lock (actionQueue) actionType = actionQueue[0];
         switch ((ActionType)actionType) {
             case ActionType.Prepared:
                 if (cbPrepared != null) {
@@ -136,7 +138,7 @@ public class AdManager : SingletonMonoBehaviour<AdManager> {
         
         // The entry is removed after its callback, so a throwing callback leaves it at the head
         // and retries it every frame.
-        actionQueue.RemoveAt(0);
+        lock (actionQueue) actionQueue.RemoveAt(0);
         
     }
 

@@ -58,6 +58,22 @@ public class HomeTests : Launch
         Assert.Equal(21, Saved("key_normal_money"));
     }
 
+    class LongPressWatch : TouchManager
+    {
+        public int presses;
+        protected override void OnLongTouchBegin(Vector3 touchPos) => presses++;
+    }
+
+    [Fact]
+    public void AFingerThatKeepsMovingMakesNoLongPress()
+    {
+        var watch = new GameObject("touch").AddComponent<LongPressWatch>();
+        Input.Feed(Vector2.zero, TouchPhase.Began);
+        for (int i = 1; i <= 60; i++) Input.Feed(new Vector2(10 * i, 0), TouchPhase.Moved);
+        StandIn.Run(1.1f);
+        Assert.Equal(0, watch.presses);
+    }
+
     [Fact]
     public void TouchesBounceZoomAndAttract()
     {

@@ -139,6 +139,26 @@ public class ShopTests : Launch
     }
 
     [Fact]
+    public void ACapsulePieceIsCheckedAtItsScaledSizeAndNotAgainstItself()
+    {
+        var piece = new GameObject("piece", typeof(MeshRenderer));
+        piece.transform.localScale = Vector3.one * 2;
+        var col = new GameObject("colTran", typeof(CapsuleCollider)) { layer = (int)HomeSetting.ObjectLayer.Furniture };
+        col.transform.SetParent(piece.transform, false);
+        var furniture = piece.AddComponent<Equipment.Furniture>();
+        foreach (var (field, value) in new (string, object)[] { ("colTran", col.transform), ("capsuleCollider", col.GetComponent<CapsuleCollider>()), ("mRenderer", piece.GetComponent<MeshRenderer>()) })
+            typeof(Equipment.Furniture).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(furniture, value);
+        furniture.Init(1);
+        furniture.PickUp();
+        Assert.False(furniture.CheckCollision());
+        var other = new GameObject("other", typeof(BoxCollider)) { layer = (int)HomeSetting.ObjectLayer.Furniture };
+        other.transform.position = new Vector3(0, 2.6f, 0);
+        Assert.False(furniture.CheckCollision());
+        other.transform.position = new Vector3(1.4f, 0, 0);
+        Assert.True(furniture.CheckCollision());
+    }
+
+    [Fact]
     public void CancelPutsThingsBack()
     {
         Save.Flock(1, agedMins: 20, mealMinsAgo: 10, coins: 200);

@@ -13,9 +13,8 @@ namespace Common
             DateTime getTime = PlayerLoginDateTimeManager.Instance.LoginBonusGetDateTime();
             DateTime now = TimeManager.Instance.Now();
             bool isPass = now > getTime;
-            // Only month and day are compared, so a bonus taken on the same day in an earlier year
-            // counts as the same date.
-            bool diffDate = getTime.Month != now.Month || (getTime.Day != now.Day);
+            // Year, month and day are compared, so the same day in an earlier year is a new date.
+            bool diffDate = getTime.Year != now.Year || getTime.Month != now.Month || (getTime.Day != now.Day);
             bool reserveActionFlg = isPass && diffDate;
 
             if(reserveActionFlg)

@@ -64,8 +64,8 @@ namespace Common
             DateTime getTime = playerSSShareBonusGetDateTime();
             DateTime now = TimeManager.Instance.Now();
             bool isPass = now > getTime;
-            // Like the login bonus, only month and day are compared, not the year.
-            bool diffDate = getTime.Month != now.Month || (getTime.Day != now.Day);
+            // Like the login bonus, year, month and day are compared.
+            bool diffDate = getTime.Year != now.Year || getTime.Month != now.Month || (getTime.Day != now.Day);
             bool reserveActionFlg = isPass && diffDate;
             return reserveActionFlg;
         }

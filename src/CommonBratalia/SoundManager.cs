@@ -88,9 +88,11 @@ namespace CommonBratalia {
             }
             else {
                 //再生中だったので、一番遅く鳴らしたSEを止めて鳴らす
-                seUnits.
-                    Last().
-                    Play(soundEf);
+                // It moves to the front as well, so the next one cut is the next oldest.
+                var oldestUnit = seUnits.Last();
+                seUnits.Remove(oldestUnit);
+                seUnits.Insert(0, oldestUnit);
+                oldestUnit.Play(soundEf);
             }
 
         }

@@ -115,19 +115,16 @@ namespace CommonBratalia
 
         void checkDeltaPos(TouchInfo info, Vector3 touchPos)
         {
-            // With no subscriber, deltaPos stays at its last value, so long presses can be
-            // cancelled by an old delta.
-            if (cbGetDeltaPos == null)
-            {
-                return;
-            }
-
+            // deltaPos is measured with or without a subscriber, since the long press reads it.
             if (info == TouchInfo.Moved)
             {
                 // This is a per-frame move, not the total from the touch start, so a slow drag can
                 // still count as a long press.
                 deltaPos = touchPos - prevTouchPos;
-                cbGetDeltaPos(deltaPos);
+                if (cbGetDeltaPos != null)
+                {
+                    cbGetDeltaPos(deltaPos);
+                }
                 prevTouchPos = touchPos;
             }
             else if (info == TouchInfo.Began || 

@@ -37,9 +37,8 @@ namespace Equipment {
 		}
 
 		public void SetMaterial(Material mat) {
-			// Reading .material makes a per-renderer copy, so this compare rarely matches a shared
-			// asset and the set still runs.
-			if (mRenderer.material == mat)
+			// The shared material is compared, since reading .material would make a new copy.
+			if (mRenderer.sharedMaterial == mat)
 				return;
 			mRenderer.material = mat;
 		}

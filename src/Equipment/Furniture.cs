@@ -96,7 +96,7 @@ namespace Equipment
 		public void SetMaterial(Material mat)
 		{
 			//同じものなら返す
-			if (mRenderer.material == mat)
+			if (mRenderer.sharedMaterial == mat)
 				return;
 
 			mRenderer.material = mat;
@@ -216,14 +216,14 @@ namespace Equipment
 		/// </summary>
 		bool checkCapsule(int layermask)
 		{
-			// The end points are the centre plus or minus half the height along local up. They
-			// still include the rounded caps, so the tested shape is longer than the collider by 2
-			// times the radius. The radius is not scaled by the transform.
+			// The end points are the centres of the rounded caps, half the height less the radius
+			// from the centre along local up, and the radius is scaled as the collider's is.
+			// Triggers are ignored, as in the box check, so the picked-up piece skips itself.
 			return Physics.CheckCapsule(
-				colTran.TransformPoint(capsuleCollider.center - (Vector3.up * capsuleCollider.height / 2.0f)),
-				colTran.TransformPoint(capsuleCollider.center + (Vector3.up * capsuleCollider.height / 2.0f)),
-				capsuleCollider.radius,
-				layermask);
+				colTran.TransformPoint(capsuleCollider.center - (Vector3.up * (capsuleCollider.height / 2.0f - capsuleCollider.radius))),
+				colTran.TransformPoint(capsuleCollider.center + (Vector3.up * (capsuleCollider.height / 2.0f - capsuleCollider.radius))),
+				capsuleCollider.radius * Mathf.Max(Mathf.Abs(colTran.lossyScale.x), Mathf.Abs(colTran.lossyScale.z)),
+				layermask, QueryTriggerInteraction.Ignore);
 		}
 
 		/// <summary>
@@ -233,8 +233,8 @@ namespace Equipment
 		{
 			return Physics.CheckSphere(
 				colTran.TransformPoint(sphereCollider.center),
-				sphereCollider.radius,
-				layermask);
+				sphereCollider.radius * Mathf.Max(Mathf.Abs(colTran.lossyScale.x), Mathf.Abs(colTran.lossyScale.y), Mathf.Abs(colTran.lossyScale.z)),
+				layermask, QueryTriggerInteraction.Ignore);
 		}
 	}
 }

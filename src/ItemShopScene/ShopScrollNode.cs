@@ -329,7 +329,7 @@ namespace ItemShopScene
 			{
 				this.currState = State.Selling;
 				currLimitDate = limitDate;
-				this.displaySelling(diffMinLimit);
+				this.displaySelling(-time.DiffMinutes(currLimitDate));
 				this.checkCover();
 				// Re-runs at once against the end date so the label shows the selling countdown in
 				// the same tick.

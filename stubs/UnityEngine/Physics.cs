@@ -250,11 +250,11 @@ namespace UnityEngine
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) =>
             Overlapping(new Shape { a = position, b = position, r = radius }, layerMask, QueryTriggerInteraction.UseGlobal).ToArray();
 
-        public static bool CheckSphere(Vector3 position, float radius, int layerMask) =>
-            Overlapping(new Shape { a = position, b = position, r = radius }, layerMask, QueryTriggerInteraction.UseGlobal).Any();
+        public static bool CheckSphere(Vector3 position, float radius, int layerMask, QueryTriggerInteraction queryTriggerInteraction) =>
+            Overlapping(new Shape { a = position, b = position, r = radius }, layerMask, queryTriggerInteraction).Any();
 
-        public static bool CheckCapsule(Vector3 start, Vector3 end, float radius, int layerMask) =>
-            Overlapping(new Shape { a = start, b = end, r = radius }, layerMask, QueryTriggerInteraction.UseGlobal).Any();
+        public static bool CheckCapsule(Vector3 start, Vector3 end, float radius, int layerMask, QueryTriggerInteraction queryTriggerInteraction) =>
+            Overlapping(new Shape { a = start, b = end, r = radius }, layerMask, queryTriggerInteraction).Any();
 
         public static bool CheckBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layermask, QueryTriggerInteraction queryTriggerInteraction) =>
             Overlapping(new Shape { box = true, a = center, half = halfExtents, axes = new[] { orientation * Vector3.right, orientation * Vector3.up, orientation * Vector3.forward } },
