@@ -58,6 +58,26 @@ public class HomeTests : Launch
         Assert.Equal(21, Saved("key_normal_money"));
     }
 
+    [Fact]
+    public void EveryCollectedCoinIsSavedAfterABigOneCutTheWait()
+    {
+        Save.Flock(1, agedMins: 20, mealMinsAgo: 10);
+        Start();
+        Run("wait 10\n");
+        var mouth = new GameObject("mouth").transform;
+        foreach (var (type, x) in new[] { (Product.ProductType.Blue, -6f), (Product.ProductType.Purple, 0f), (Product.ProductType.Blue, 6f) })
+        {
+            mouth.position = new Vector3(x, 1, 0);
+            ProductManager.Instance.CreateProduct(type, mouth, Vector3.zero);
+        }
+        Run("wait 2\n");
+        var products = Active("ProductPool").OrderBy(p => p.transform.position.x).ToArray();
+        for (int i = 0; i < 3; i++) products[i].name = "product" + i;
+        Run("tap product0\ntap product1\ntap product2\nwait 2\n");
+        Assert.Equal(31, Common.MoneyManager.Instance.CurrNormalMoney.Value);
+        Assert.Equal(31, Saved("key_normal_money"));
+    }
+
     class LongPressWatch : TouchManager
     {
         public int presses;

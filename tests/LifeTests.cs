@@ -10,6 +10,18 @@ using Xunit;
 public class LifeTests : Launch
 {
     static Population Flock => Find<Population>();
+    static readonly System.Reflection.BindingFlags Private = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+    static object Field<T>(T owner, string name) => typeof(T).GetField(name, Private).GetValue(owner);
+
+    /// <summary>The penguin's creation moved back, as if that much time had passed.</summary>
+    static void Age(Penguin pen, double mins)
+    {
+        var created = TimeManager.Instance.Now().AddMinutes(-mins);
+        pen.OwnData.CreatedTimeStr = TimeManager.Instance.ToStringForSave(created);
+        typeof(Penguin).GetField("timeCreated", Private).SetValue(pen, created);
+    }
+
+    static Penguin Named(string name) => Flock.PenguinList.Single(p => p.OwnData.Name == name);
 
     [Fact]
     public void AnEggHatchesWhenItsAgePassesTheDurationAndGainsALevel()
@@ -54,6 +66,57 @@ public class LifeTests : Launch
     }
 
     [Fact]
+    public void APenguinWithNoFreeObjectAtLoadStaysInTheSave()
+    {
+        Save.Flock(3, agedMins: 90, mealMinsAgo: 10);
+        Start();
+        while (Find<PoolManager>() == null) StandIn.Frame();
+        foreach (var setting in (System.Collections.Generic.List<PoolManager.PoolSetting>)Field(Find<PoolManager>(), "poolSettings"))
+            if (setting.pooledObjType == PoolDefine.PooledObjType.Penguin03) setting.countMax = 2;
+        Run("wait 8\n");
+        Assert.Equal(2, Flock.PenguinCount);
+        Assert.Equal(3, SavedFlock().Length);
+    }
+
+    [Fact]
+    public void ADeadAdultsObjectServesTheNextAdultAfreshAndItsPartnerLetsGo()
+    {
+        Save.Flock(3, agedMins: 30, mealMinsAgo: 60);
+        Start();
+        Run("wait 8\n");
+        Named("Pen0").OwnData.PartnerId = 2;
+        Named("Pen2").OwnData.PartnerId = 0;
+        Age(Named("Pen0"), 61);
+        Age(Named("Pen2"), 61);
+        Run("wait 4\n");
+        var dying = Named("Pen0");
+        var partner = Named("Pen2").GetComponentInChildren<PenguinBehavior>();
+        dying.transform.position = partner.transform.position + Vector3.right * 2;
+        for (int i = 0; i < 60 && (Transform)Field(partner, "partnerPenTran") != dying.transform; i++) Run("wait 1\n");
+        Assert.Same(dying.transform, Field(partner, "partnerPenTran"));
+
+        var old = dying.GetComponentInChildren<PenguinBehavior>();
+        Age(dying, 100001);
+        Run("wait 4\n");
+        Assert.False(dying.gameObject.activeSelf);
+        ((System.Collections.Generic.List<bool>)Field(old, "stomachList")).AddRange(new[] { true, false });
+        typeof(PenguinBehavior).GetField("fillPoint", Private).SetValue(old, 8);
+        old.transform.localScale = new Vector3(1, 0.8f, 1);
+
+        Age(Named("Pen1"), 61);
+        Run("wait 4\n");
+        var grown = Named("Pen1");
+        Assert.Same(dying, grown);
+        var behavior = grown.GetComponentInChildren<PenguinBehavior>();
+        Assert.Equal(4.4f, (float)Field(behavior, "RPursue"), 3);
+        Assert.Empty((System.Collections.Generic.List<bool>)Field(behavior, "stomachList"));
+        Assert.Equal(0, (int)Field(behavior, "fillPoint"));
+        Assert.Equal(Vector3.one, (Vector3)Field(behavior, "myScale"));
+        for (int i = 0; i < 60 && (Transform)Field(partner, "partnerPenTran") == grown.transform; i++) Run("wait 1\n");
+        Assert.NotSame(grown.transform, Field(partner, "partnerPenTran"));
+    }
+
+    [Fact]
     public void ThePenguinsLiveTogetherAndBreedAChild()
     {
         Save.Flock(4, agedMins: 90, mealMinsAgo: 10);
@@ -84,8 +147,17 @@ public class LifeTests : Launch
     [Fact]
     public void AShortResumeAddsDroppingsAndALongOneStartsAgain()
     {
-        Save.Flock(1, agedMins: 20, mealMinsAgo: 10);
+        Save.Flock(1, agedMins: 20, mealMinsAgo: 10, lastLoginMinsAgo: 60);
         Start();
+        var log = "";
+        while (Find<HomeManager>() == null) StandIn.Frame();
+        while (true)
+        {
+            log += Run("pause\n");
+            if (Flock.PenguinCount > 0) break;
+            log += Run("resume\n");
+        }
+        Assert.DoesNotContain("Exception", log);
         Run("wait 8\n");
         var time = TimeManager.Instance;
         SaveManager.Instance.SaveString("key_player_last_login_datetime", time.ToStringForSave(time.Now().AddMinutes(-30.5)));

@@ -8,6 +8,7 @@ namespace HomeScene
         private Transform mTransform;
         // 落下物
         private Rigidbody rigidBody;
+        private int defaultLayer;
 
         // ごはん初期化
         public void Init()
@@ -17,7 +18,10 @@ namespace HomeScene
             if (mTransform == null)
             {
                 mTransform = this.gameObject.transform;
+                defaultLayer = this.gameObject.layer;
             }
+            // A reused meal falls on its own layer again, not the landed one.
+            this.gameObject.layer = defaultLayer;
             if (rigidBody == null)
             {
                 rigidBody = this.gameObject.GetComponent<Rigidbody>();

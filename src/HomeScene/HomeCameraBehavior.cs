@@ -138,7 +138,7 @@ namespace HomeScene
             mTran.position = moveVec;
 
             // 펜 포커싱일 때 위치 오차범위 0.1f 안쪽으로 들어오면 줌인 완료로 간주함.
-            if (isZoom == false && isNotHome && diffZ < 0.1f)
+            if (isZoom == false && isNotHome && Mathf.Abs(diffZ) < 0.1f)
             {
                 isZoom = true;
                 if (cbZoomed != null)

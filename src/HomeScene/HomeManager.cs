@@ -596,16 +596,17 @@ namespace HomeScene
 			bool isOverLargeTime = false;
 
 			// A resume after more than 30 minutes since the last login restarts from the logo
-			// scene, but not while a present is open or before loading finishes.
+			// scene, but not while a present is open. Before loading finishes a resume does
+			// nothing, since the load itself scatters and records the login at its end.
 			isOverLargeTime = 
 				(PlayerLoginDateTimeManager.Instance.MinsFromLastLogin() > minsThreshold 
-				&& !presentMan.IsActive()
-				&& isLoadDone);
+				&& isLoadDone
+				&& !presentMan.IsActive());
 
 			if(isOverLargeTime) {
 				transitionToLogoScene();
 			}
-			else
+			else if(isLoadDone)
 			{
 				// A short resume only adds new droppings and products and records the login.
 				UnchiManager.Instance.RandomPut(population.PenguinCount);

@@ -265,6 +265,7 @@ namespace HomeScene
             var pen = population.PickupPen(currPenId, isNext);
             if(pen == null)
             {
+                closeCursor();
                 close();
                 return;
             }

@@ -262,9 +262,9 @@ namespace HomeScene
                 {
                     myBehavior.StopCorbehavior();
                     cbChangeForm();
-                    // Stopping the routine from inside itself ends it at the next yield, so
-                    // cbChangeForm is called only once.
-                    StopCoroutine(checkFormRoutine);
+                    // The routine ends itself here, so cbChangeForm is called only once, even
+                    // when it runs inside StartBehave before checkFormRoutine is assigned.
+                    yield break;
                 }
                 yield return interval;
             }

@@ -121,7 +121,8 @@ namespace HomeScene
 
 		float rateReproduction = 0.01f;
 
-		float RPursue = 4;
+		private const float RPursueBase = 4;
+		float RPursue = RPursueBase;
 
 		private const float RadiusDestination = 6;
 		private const float CoeMoveVel = 0.1f;
@@ -154,8 +155,8 @@ namespace HomeScene
 		private Transform partnerPenTran;
 
 		/// <summary>
-		/// Init can be called again on a pooled object, so the transforms and rigidbody are only
-		/// cached the first time. Callbacks and params are refreshed on every call.
+		/// Init can be called again on a pooled object, so the transforms, the normal scale and the
+		/// rigidbody are only cached the first time. Callbacks and params are refreshed on every call.
 		/// </summary>
 		public void Init (Transform parentTran, Transform mouthTran, Transform hipTran, Quaternion rotation,
 			PenguinEmotion penEmo, PenguinCollision penguinCollision,
@@ -167,6 +168,7 @@ namespace HomeScene
 			}
 			if (mTransform == null) {
 				mTransform = gameObject.transform;
+				myScale = mTransform.localScale;
 			}
 			if (rigidBody == null) {
 				rigidBody = penguinCollision.GetComponent<Rigidbody> ();
@@ -188,7 +190,9 @@ namespace HomeScene
 
 			fillPointMax = RandomManager.Instance.IntRandomRangeIncludeMax (5, 8);
 			// A fresh penguin starts full unless more than 15 minutes have passed since its saved
-			// meal time. Otherwise fillPoint keeps its previous value.
+			// meal time. Otherwise it starts empty; nothing is kept from a pooled object's last use.
+			fillPoint = 0;
+			stomachList.Clear ();
 			if (!isHungry ()) {
 				fillPoint = fillPointMax;
 			}
@@ -198,11 +202,10 @@ namespace HomeScene
 			addPenIdTolist (tokimekiPenIdList, TokimekiIdLength, myParam.likePenId, TokimekiIdLength);
 			addPenIdTolist (hatePenIdList, HateIdLength, myParam.hatePenId, HateIdLength);
 
-			// Penguin03 keeps a 10% larger chase distance, 4.4 instead of 4. Init is called again
-			// on reuse and this multiplies the current value, so it grows on every reuse.
-			RPursue = myType == PoolDefine.PooledObjType.Penguin03 ? RPursue * 1.1f : RPursue;
+			// Penguin03 keeps a 10% larger chase distance, 4.4 instead of 4. It is computed from the
+			// base each time, since Init is called again on reuse.
+			RPursue = myType == PoolDefine.PooledObjType.Penguin03 ? RPursueBase * 1.1f : RPursueBase;
 
-			myScale = mTransform.localScale;
 			rigidBody.velocity = Vector3.zero;
 			rigidBody.angularVelocity = Vector3.zero;
 			mTransform.localScale = myScale;
@@ -684,6 +687,10 @@ namespace HomeScene
 				}
 
 				if (curBehaviorType == BehaviorType.PursueLikePen) {
+					continue;
+				}
+
+				if (curBehaviorType == BehaviorType.GoToLikePen) {
 					continue;
 				}
 
@@ -1399,11 +1406,14 @@ namespace HomeScene
 		}
 
 		/// <summary>
-		/// The partner's transform is found once within 19 units and then cached. If it is not
-		/// found, the partnership is dropped and the penguin grieves.
+		/// The partner's transform is found within 19 units and then cached while it is active and
+		/// still the partner. If it is not found, the partnership is dropped and the penguin grieves.
 		/// </summary>
 		private void checkPartnerPenTran ()
 		{
+			if (partnerPenTran != null && (!partnerPenTran.gameObject.activeSelf || partnerPenTran.GetComponent<Penguin> ().OwnData.Id != myParam.partnerId)) {
+				partnerPenTran = null;
+			}
 			if (partnerPenTran == null) {
 				Collider[] penCols = getAroundCols (parentTransform.position, 19f,
 					ObjectLayer.Penguin);
@@ -1657,6 +1667,9 @@ namespace HomeScene
 				PenguinEmotion.DispTime.Long, PenguinEmotion.BoundSpeed.Normal);
 
 			if ((parentTransform.position - pen.transform.position).magnitude < RAttack) {
+				if (actionRoutine != null) {
+					StopCoroutine (actionRoutine);
+				}
 				randomMove ();
 				return;
 			}
@@ -1678,6 +1691,9 @@ namespace HomeScene
 			curBehaviorType = BehaviorType.AttackOtherPen;
 
 			Vector3 destinationPos = pen.transform.position;
+			if (actionRoutine != null) {
+				StopCoroutine (actionRoutine);
+			}
 			actionRoutine = StartCoroutine (corSkateToPos (destinationPos, true, () => {
 				curBehaviorType = BehaviorType.Stop;
 			}));
@@ -1722,6 +1738,8 @@ namespace HomeScene
 					myEmotion.ShowEmotion (PenguinEmotion.Type.Sad, 1,
 						PenguinEmotion.DispTime.Short, PenguinEmotion.BoundSpeed.Normal);
 				}
+			} else {
+				curBehaviorType = BehaviorType.Stan;
 			}
 			// The velocity is replaced, not added to, so the attacker's speed decides the
 			// knockback.

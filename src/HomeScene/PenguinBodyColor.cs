@@ -107,6 +107,8 @@ namespace HomeScene
                 // Egg (Penguin01) uses a single material whose colour is the egg colour.
                 mat1.color = penguinDna.BodyColor(penguinType);
                 mat1 = checkRegister(mat1);
+                // The second copy is not used for an egg.
+                Destroy(mat2);
                 Material[] mats1 = { mat1 };
                 return mats1;
             }
@@ -129,11 +131,13 @@ namespace HomeScene
         Material checkRegister(Material mat)
         {
             // IsRegisteredMat adds unseen materials to the pool as a side effect, so the first
-            // material with a given key becomes the shared one.
+            // material with a given key becomes the shared one; a later copy is destroyed.
             var hasMat = penMatPool.IsRegisteredMat(mat);
             if (hasMat)
             {
-                mat = penMatPool.RegisteredMat(mat);
+                var registeredMat = penMatPool.RegisteredMat(mat);
+                Destroy(mat);
+                mat = registeredMat;
             }
             return mat;
         }

@@ -142,9 +142,14 @@ namespace HomeScene
 
             CommonBratalia.PoolDefine.PooledObjType type = penguinUtil.GetPenguinType(penguinData.CreatedTime(), penguinData.RestoreDnaElement());
             GameObject item = poolMan.GetPooledObject(type);
-            // No free pooled object means the penguin is silently not spawned this time.
+            // No free pooled object means the penguin is silently not spawned this time. Its data
+            // is still listed, so the next save keeps it and a later load spawns it.
             if (item == null)
             {
+                if (!isAddPenObjectOnly)
+                {
+                    populationDataMan.AddDataToList(penguinData);
+                }
                 return;
             }
 

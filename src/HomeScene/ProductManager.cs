@@ -275,6 +275,7 @@ namespace HomeScene {
 			if ( count >= 5 ) {
 				if ( saveWaitRoutine != null ) {
 					StopCoroutine( saveWaitRoutine );
+					isRunningSaveWaitRoutine = false;
 				}
 				save();
 

@@ -15,7 +15,7 @@ namespace HomeScene {
 		private float fixedYElement = 0.066f;
 
 		private List< Unchi > unchiList = new List<Unchi>();
-		public bool IsExistUnchi{ get { return unchiList.Count > 0; } }
+		public bool IsExistUnchi{ get { return unchiList.Exists( u => u != null && u.gameObject.activeSelf ); } }
 
 		public System.Action cbAddUnchi;
 
@@ -105,8 +105,10 @@ namespace HomeScene {
 			}
 
 			Unchi unchi =  obj.GetComponent< Unchi >();
-			// Every object handed out is tracked for Wash; the list is cleared only there.
-			unchiList.Add( unchi );
+			// Every object handed out is tracked once for Wash; the list is cleared only there.
+			if ( !unchiList.Contains( unchi ) ) {
+				unchiList.Add( unchi );
+			}
 			unchi.Init( isFadeAppear );
 			return unchi;
 		}
