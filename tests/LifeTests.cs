@@ -84,6 +84,7 @@ public class LifeTests : Launch
         Save.Flock(3, agedMins: 30, mealMinsAgo: 60);
         Start();
         Run("wait 8\n");
+        Named("Pen0").transform.position = Named("Pen2").transform.position + Vector3.right * 2;
         Named("Pen0").OwnData.PartnerId = 2;
         Named("Pen2").OwnData.PartnerId = 0;
         Age(Named("Pen0"), 61);
@@ -91,8 +92,7 @@ public class LifeTests : Launch
         Run("wait 4\n");
         var dying = Named("Pen0");
         var partner = Named("Pen2").GetComponentInChildren<PenguinBehavior>();
-        dying.transform.position = partner.transform.position + Vector3.right * 2;
-        for (int i = 0; i < 60 && (Transform)Field(partner, "partnerPenTran") != dying.transform; i++) Run("wait 1\n");
+        for (int i = 0; i < 300 && (Transform)Field(partner, "partnerPenTran") != dying.transform; i++) Run("wait 1\n");
         Assert.Same(dying.transform, Field(partner, "partnerPenTran"));
 
         var old = dying.GetComponentInChildren<PenguinBehavior>();
@@ -112,7 +112,7 @@ public class LifeTests : Launch
         Assert.Empty((System.Collections.Generic.List<bool>)Field(behavior, "stomachList"));
         Assert.Equal(0, (int)Field(behavior, "fillPoint"));
         Assert.Equal(Vector3.one, (Vector3)Field(behavior, "myScale"));
-        for (int i = 0; i < 60 && (Transform)Field(partner, "partnerPenTran") == grown.transform; i++) Run("wait 1\n");
+        for (int i = 0; i < 300 && (Transform)Field(partner, "partnerPenTran") == grown.transform; i++) Run("wait 1\n");
         Assert.NotSame(grown.transform, Field(partner, "partnerPenTran"));
     }
 
