@@ -97,12 +97,12 @@ namespace HomeScene
 			// 広告スクリプト
 
 			// {広告マネージャー}
-			SingletonMonoBehaviour<AdManager>.Instance.cbFinished = onFinishedPlayAdMovie;
-			SingletonMonoBehaviour<AdManager>.Instance.cbFailed = onFailedPlayAdMovie;
-			SingletonMonoBehaviour<AdManager>.Instance.cbUserClose = onUserCloseAdMovie;
-			SingletonMonoBehaviour<AdManager>.Instance.cbStarted = onStartAdMovie;
+			AdManager.Instance.cbFinished = onFinishedPlayAdMovie;
+			AdManager.Instance.cbFailed = onFailedPlayAdMovie;
+			AdManager.Instance.cbUserClose = onUserCloseAdMovie;
+			AdManager.Instance.cbStarted = onStartAdMovie;
 			// Ad callbacks are assigned before Init so no ad event arrives without a handler.
-			SingletonMonoBehaviour<AdManager>.Instance.Init();
+			AdManager.Instance.Init();
 
 			// {広告プレゼント}
 			adPresentMan.Init(()=> {
@@ -112,7 +112,7 @@ namespace HomeScene
 					IngameTextManager.Instance.Dialog.AdPresent.OKBtn,
 					()=> {
 						SoundManager.Instance.PlaySe(SoundSeDefine.SE.PonConfirm);
-						SingletonMonoBehaviour<AdManager>.Instance.PlayAdMovie(AdManager.RewardType.AdPresent);
+						AdManager.Instance.PlayAdMovie(AdManager.RewardType.AdPresent);
 					},
 					()=> {
 						SoundManager.Instance.PlaySe(SoundSeDefine.SE.PonCancel);
@@ -125,9 +125,9 @@ namespace HomeScene
 			yield return null;
 
 			// アイテムスクリプトマネージャー
-			SingletonMonoBehaviour<ItemNameTable>.Instance.Init();
-			SingletonMonoBehaviour<ItemDataBase>.Instance.Init();
-			SingletonMonoBehaviour<RewardDataBase>.Instance.Init();
+			ItemNameTable.Instance.Init();
+			ItemDataBase.Instance.Init();
+			RewardDataBase.Instance.Init();
 
 			var itemDataListMan = ItemDataListManager.Instance;
 			itemDataListMan.LoadItemDataList();
@@ -152,7 +152,7 @@ namespace HomeScene
 				// The share reward is granted only if the player confirmed sharing; the camera
 				// button is re-enabled either way.
 				if(playerShareScreenShotManager.IsPlayerConfirmShare) {
-					onGetSSShareReward(SingletonMonoBehaviour<RewardDataBase>.Instance.GetSSShareReward());
+					onGetSSShareReward(RewardDataBase.Instance.GetSSShareReward());
 					// ボタンにsetactive通知アイコン
 					homeUI.SetActiveAttentionCam(false);
 				}
@@ -357,13 +357,13 @@ namespace HomeScene
 		{
 			Action cbClear = ()=> {
 				SoundManager.Instance.PlaySe(SoundSeDefine.SE.PonConfirm);
-				onGetLoginBonus(SingletonMonoBehaviour<RewardDataBase>.Instance.GetLoginBonus(false));
+				onGetLoginBonus(RewardDataBase.Instance.GetLoginBonus(false));
 				interactableBtnsLoginDialog(true);
 			};
 			
 			Action cbPlayAd = ()=> {
 				SoundManager.Instance.PlaySe(SoundSeDefine.SE.PonConfirm);
-				SingletonMonoBehaviour<AdManager>.Instance.PlayAdMovie(AdManager.RewardType.LoginBonus);
+				AdManager.Instance.PlayAdMovie(AdManager.RewardType.LoginBonus);
 			};
 
 			loginBonusManager.RequestShowDialog(()=> {
@@ -383,7 +383,7 @@ namespace HomeScene
 
 			// 前からうんちがいない時は押せないままにしたかったので必要な処理
 			homeUI.InteractableBtn(HomeUI.FooterBtnType.Wash,
-				SingletonMonoBehaviour<UnchiManager>.Instance.IsExistUnchi && isInteractable);
+				UnchiManager.Instance.IsExistUnchi && isInteractable);
 		}
 
 		void permitControl()
@@ -424,7 +424,7 @@ namespace HomeScene
 			homeUI.InteractableUsualBtns(false);
 
 			// 購入時の値段の検証
-			var itemParam = SingletonMonoBehaviour<ItemDataBase>.Instance.GetItemParam(itemNo);
+			var itemParam = ItemDataBase.Instance.GetItemParam(itemNo);
 			var money = MoneyManager.Instance;
 			bool isError = false;
 
@@ -480,8 +480,8 @@ namespace HomeScene
 
 		void onGetReviewReward()
 		{
-			var rewardparam = SingletonMonoBehaviour<RewardDataBase>.Instance.GetReviewReward();
-			var sprite = SingletonMonoBehaviour<ItemDataBase>.Instance.GetItemParam(rewardparam.itemNo).sprite;
+			var rewardparam = RewardDataBase.Instance.GetReviewReward();
+			var sprite = ItemDataBase.Instance.GetItemParam(rewardparam.itemNo).sprite;
 
 			getReward(rewardparam, sprite, 1f);
 			reviewRewardUI.ReviewRewardManager.SavePlayerGetReward(true);
@@ -523,7 +523,7 @@ namespace HomeScene
 			{
 				var itemData = ItemDataManager.Instance.CreateItemData(rewardParam.itemNo);
 				ItemDataListManager.Instance.AddItemData(itemData);
-				itemDetail = SingletonMonoBehaviour<ItemDataBase>.Instance.GetItemParam(rewardParam.itemNo).name;
+				itemDetail = ItemDataBase.Instance.GetItemParam(rewardParam.itemNo).name;
 			}
 
 			imageDialog.Show(sprite, itemGet, itemDetail, delay, ()=> {
@@ -561,7 +561,7 @@ namespace HomeScene
 			if(rewardType == AdManager.RewardType.LoginBonus){
 				adPresentMan.SetActiveUI(true);
 				onGetLoginBonus(
-					SingletonMonoBehaviour<RewardDataBase>.Instance.GetLoginBonus(true));
+					RewardDataBase.Instance.GetLoginBonus(true));
 				interactableBtnsLoginDialog(true);
 			}
 		}
