@@ -36,7 +36,7 @@ namespace HomeScene
 		public void MoveBegin(Vector3 pos)
 		{
 			// Moves the marker to layer 14 while it is dragged, and back to 0 in MoveEnd.
-			gameObject.layer = 14;
+			gameObject.layer = (int)HomeSetting.ObjectLayer.Attractor;
 			move(pos);
 		}
 
@@ -63,7 +63,7 @@ namespace HomeScene
 		/// </summary>
 		public void MoveEnd()
 		{
-			gameObject.layer = 0;
+			gameObject.layer = (int)HomeSetting.ObjectLayer.Default;
 			moveVec.x = mTran.position.x;
 			// On release the marker is lifted to height 2 at its last x and z.
 			moveVec.y = 2f;

@@ -163,7 +163,7 @@ namespace HomeScene
 			yield return null;
 
 			// アイテムスロット
-			SceneLoader.Instance.LoadSceneAsyncAdditive("SceneItemSlot", (sceneBase)=> {
+			SceneLoader.Instance.LoadSceneAsyncAdditive(SceneName.ItemSlot, (sceneBase)=> {
 				itemSlotMan = sceneBase as ItemSlotManager;
 				itemSlotMan.cbBackBtn += ()=> {
 					itemSlotMan.SetActive(false);
@@ -178,7 +178,7 @@ namespace HomeScene
 			});
 
 			// アイテムショップ
-			SceneLoader.Instance.LoadSceneAsyncAdditive("SceneItemShop", (sceneBase)=> {
+			SceneLoader.Instance.LoadSceneAsyncAdditive(SceneName.ItemShop, (sceneBase)=> {
 				itemShopMan = sceneBase as ItemShopManager;
 				itemShopMan.cbBackBtn += ()=> {
 					itemShopMan.SetActive(false);
@@ -195,7 +195,7 @@ namespace HomeScene
 			});
 
 			// プレゼント
-			SceneLoader.Instance.LoadSceneAsyncAdditive("ScenePresent", (sceneBase)=> {
+			SceneLoader.Instance.LoadSceneAsyncAdditive(SceneName.Present, (sceneBase)=> {
 				presentMan = sceneBase as PresentManager;
 				presentMan.cbOpened = onGetReward;
 				presentMan.Init();
@@ -204,7 +204,7 @@ namespace HomeScene
 			});
 
 			// イベント告知
-			SceneLoader.Instance.LoadSceneAsyncAdditive("SceneEventNotice", (sceneBase)=> {
+			SceneLoader.Instance.LoadSceneAsyncAdditive(SceneName.EventNotice, (sceneBase)=> {
 				eventNoticeMan = sceneBase as EventNoticeManager;
 				eventNoticeMan.cbShow = ()=> {
 					homeUI.SetActive(false);
@@ -219,7 +219,7 @@ namespace HomeScene
 			});
 
 			// チュートリアル
-			SceneLoader.Instance.LoadSceneAsyncAdditive("SceneTutorial", (sceneBase)=> {
+			SceneLoader.Instance.LoadSceneAsyncAdditive(SceneName.Tutorial, (sceneBase)=> {
 				tutoMan = sceneBase as TutorialManager;
 				// Tutorial confirmation grants control only on first access; for returning players
 				// setup calls permitControl directly.
@@ -258,7 +258,7 @@ namespace HomeScene
 			homeUI.cbCreditBtn += ()=> {
 
 				Action cbFadeCloseEnd = ()=>
-					SceneLoader.Instance.LoadSceneAsyncAdditive("SceneCredit",
+					SceneLoader.Instance.LoadSceneAsyncAdditive(SceneName.Credit,
 						(sceneBase)=>
 						{
 							var creditMan = sceneBase as CreditManager;
@@ -567,7 +567,7 @@ namespace HomeScene
 		}
 
 		bool isConfirmedTutorial(){
-			return SaveManager.Instance.LoadBool("key_player_confirm_tutorial", false);
+			return SaveManager.Instance.LoadBool(SaveKeyDefine.KEY_PLAYER_CONFIRM_TUTORIAL, false);
 		}
 
 		void onTakeScreenShot()
@@ -592,7 +592,7 @@ namespace HomeScene
 		// アプリ注目
 		void resumeCheck()
 		{
-			int minsThreshold = 30;
+			int minsThreshold = HomeSetting.Min30;
 			bool isOverLargeTime = false;
 
 			// A resume after more than 30 minutes since the last login restarts from the logo
@@ -624,13 +624,13 @@ namespace HomeScene
 			// Input and every overlay canvas are disabled before the scene switch so nothing can
 			// be pressed during the load.
 			disableControler();
-			SceneManager.LoadScene("SceneBrataliaLogo");
+			SceneManager.LoadScene(SceneName.Logo);
 		}
 
 		void transitionToLanguageSettingScene()
 		{
 			disableControler();
-			SceneManager.LoadScene("SceneLanguageSelect");
+			SceneManager.LoadScene(SceneName.LanguageSelect);
 		}
 		void disableControler()
 		{

@@ -85,11 +85,11 @@ namespace HomeScene
             if (Physics.Raycast(ray, out hit, Mathf.Infinity))
             {
                 GameObject obj = hit.collider.gameObject;
-                if (obj.tag == "Penguin")
+                if (obj.tag == HomeSetting.TagPenguin)
                 {
                     if (cbDoubleTapPen != null) cbDoubleTapPen(obj);
                 }
-                else if (obj.tag == "Field")
+                else if (obj.tag == HomeSetting.TagField)
                 {
                     if (cbDoubleTapField != null) cbDoubleTapField();
                 }
@@ -109,7 +109,7 @@ namespace HomeScene
             if (Physics.Raycast(ray, out hit, Mathf.Infinity))
             {
                 GameObject obj = hit.collider.gameObject;
-                if (obj.tag == "Field")
+                if (obj.tag == HomeSetting.TagField)
                 {
                     // isLongTouching is set only when a begin handler exists; with no subscriber,
                     // the later move and end events stay silent.
@@ -140,7 +140,7 @@ namespace HomeScene
                 // Once started, a long touch keeps following the touch across Penguin and
                 // Furniture, not just the Field, so the point does not freeze when a pet is in the
                 // way.
-                if (obj.tag == "Field" || obj.tag == "Penguin" || obj.tag == "Furniture")
+                if (obj.tag == HomeSetting.TagField || obj.tag == HomeSetting.TagPenguin || obj.tag == HomeSetting.TagFurniture)
                 {
                     if (cbLongTouchMove != null)
                     {
@@ -174,7 +174,7 @@ namespace HomeScene
             if (Physics.Raycast(ray, out hit, Mathf.Infinity))
             {
                 GameObject obj = hit.collider.gameObject;
-                if (obj.tag == "Product")
+                if (obj.tag == HomeSetting.TagProduct)
                 {
                     var product = obj.GetComponent<Product>();
                     product.Touched();
@@ -191,7 +191,7 @@ namespace HomeScene
             if (Physics.Raycast(ray, out hit, Mathf.Infinity))
             {
                 GameObject obj = hit.collider.gameObject;
-                if (obj.tag == "Penguin")
+                if (obj.tag == HomeSetting.TagPenguin)
                 {
                     var pen = obj.GetComponent<PenguinCollision>();
                     pen.BoundByTouch();

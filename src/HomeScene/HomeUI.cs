@@ -113,19 +113,19 @@ namespace HomeScene
 
             // Each cb event needs a subscriber before the first click, because Invoke on an event
             // with no subscribers throws.
-            footerButtons[0].onClick.AddListener(() =>
+            footerButtons[(int)FooterBtnType.Meal].onClick.AddListener(() =>
             {
                 SoundManager.Instance.PlaySe(SoundSeDefine.SE.PonConfirm);
                 cbMealBtn.Invoke();
             });
 
-            footerButtons[1].onClick.AddListener(() =>
+            footerButtons[(int)FooterBtnType.Wash].onClick.AddListener(() =>
             {
                 SoundManager.Instance.PlaySe(SoundSeDefine.SE.Kin);
                 onButtonWash();
             });
 
-            footerButtons[2].onClick.AddListener(() =>
+            footerButtons[(int)FooterBtnType.Shop].onClick.AddListener(() =>
             {
                 SoundManager.Instance.PlaySe(SoundSeDefine.SE.PonConfirm);
 
@@ -140,7 +140,7 @@ namespace HomeScene
                 cbShopBtn.Invoke();
             });
 
-            footerButtons[3].onClick.AddListener(() =>
+            footerButtons[(int)FooterBtnType.Box].onClick.AddListener(() =>
             {
                 SoundManager.Instance.PlaySe(SoundSeDefine.SE.PonConfirm);
                 SetActiveAttentionBox(false);
@@ -194,7 +194,7 @@ namespace HomeScene
             // Shown only while the normal-coin balance is above 50 (50 hides it, 51 shows it). The
             // subscription ends when this object is destroyed.
             moneyManager.CurrNormalMoney.TakeUntilDestroy(this)
-                                        .Subscribe(val => mealUseCoinLabel.SetActive(val > 50));
+                                        .Subscribe(val => mealUseCoinLabel.SetActive(val > HomeSetting.FixNormalCoinMealCost));
 
             //attention
             SetActiveAttentionBox(false);

@@ -38,14 +38,14 @@ namespace HomeScene
 
         private void OnCollisionEnter(Collision collision)
         {
-            if (collision.gameObject.tag == "Field")
+            if (collision.gameObject.tag == HomeSetting.TagField)
             {
                 // ごはんレイヤーを少し高めの壁とヒットしないように。
-                this.gameObject.layer = 9;
+                this.gameObject.layer = (int)HomeSetting.ObjectLayer.Meal;
             }
 
             // 範囲外に出たもの
-            if (collision.gameObject.tag == "BottomPlane")
+            if (collision.gameObject.tag == HomeSetting.TagBottomPlane)
             {
                 // The object is only deactivated, not destroyed, so the pool can hand it out
                 // again.

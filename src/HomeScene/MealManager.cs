@@ -35,7 +35,7 @@ namespace HomeScene
             var MM = MoneyManager.Instance;
             // A coin is charged only while the balance is above 50; at 50 or below the food is
             // free.
-            if (MM.CurrNormalMoney.Value > 50)
+            if (MM.CurrNormalMoney.Value > HomeSetting.FixNormalCoinMealCost)
             {
                 MM.SubNormalMoney(1, false);
                 // Drops that come while a save is pending do not restart the wait, so a run of

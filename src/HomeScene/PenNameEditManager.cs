@@ -48,7 +48,7 @@ namespace HomeScene
             DialogText.PenNameEditText txtPenNameEdit = IngameTextManager.Instance.Dialog.PenNameEdit;
             IngameTextManager.Language lang = IngameTextManager.Instance.CurrSettingLanguage();
             // English names allow 10 characters, every other language 6.
-            int maxLength = (lang == IngameTextManager.Language.English) ? 10 : 6;
+            int maxLength = (lang == IngameTextManager.Language.English) ? HomeSetting.PenNameLimitEn : HomeSetting.PenNameLimit;
 
             GlobalTextEditDialog.Instance.Display(txtPenNameEdit.Main, txtPenNameEdit.OKBtn, targetPen.OwnData.Name, txtPenNameEdit.PlaceHolder, maxLength,
                                                 onDecideName, onCancel);

@@ -60,7 +60,7 @@ namespace HomeScene
             // Meal time is set 60 minutes before creation so the new penguin starts already due
             // for a meal, as far as MealGetTime is compared against now.
             var now = TimeManager.Instance.Now();
-            var agoScale = now.AddMinutes(-60);
+            var agoScale = now.AddMinutes(-HomeSetting.Min60);
             var nowStr = TimeManager.Instance.ToStringForSave(now);
             var agoStr = TimeManager.Instance.ToStringForSave(agoScale);
             self.CreatedTimeStr = nowStr;

@@ -318,8 +318,8 @@ namespace HomeScene
 				VectorManager3D.Instance.RandomLocationXZ (parentTransform.position, RadiusDestination);
 			// The clamp measures from the world origin, not from the penguin, so it keeps
 			// destinations inside the play area.
-			if (destinationVec.magnitude > 19f) {
-				destinationVec = destinationVec.normalized * 19f;
+			if (destinationVec.magnitude > RadiusGround) {
+				destinationVec = destinationVec.normalized * RadiusGround;
 			}
 			return destinationVec;
 		}
@@ -915,15 +915,15 @@ namespace HomeScene
 		/// </summary>
 		void collisionEnter (Collision collision)
 		{
-			if (collision.gameObject.tag == "BottomPlane") {
+			if (collision.gameObject.tag == TagBottomPlane) {
 				die (false);
 			}
 
-			if (collision.gameObject.tag == "Meal") {
+			if (collision.gameObject.tag == TagMeal) {
 				eat (collision.gameObject);
 			}
 
-			if (collision.gameObject.tag == "Penguin") {
+			if (collision.gameObject.tag == TagPenguin) {
 
 				if (myType == PoolDefine.PooledObjType.Penguin01) {
 					return;
@@ -1256,7 +1256,7 @@ namespace HomeScene
 			}
 
 			Collider[] penCols = getAroundCols (parentTransform.position, 
-				                     10f,
+				                     RLikePen,
 				                     ObjectLayer.Penguin);
 
 			// A single hit is this penguin itself, since it is on the Penguin layer, so nobody
@@ -1964,7 +1964,7 @@ namespace HomeScene
 		{
 			int diffMinute = TimeManager.Instance.DiffMinutes (myParam.mealGetTime);
 
-			return diffMinute > 15 ? true : false;
+			return diffMinute > Min15 ? true : false;
 		}
 
 		/// <summary>

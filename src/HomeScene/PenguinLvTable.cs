@@ -20,7 +20,7 @@ namespace HomeScene
         {
             penLvDataList.Clear();
             // Stored as JSON under this key; Save writes the same key.
-            string json = SaveManager.Instance.LoadString("key_population_lv_table");
+            string json = SaveManager.Instance.LoadString(SaveKeyDefine.KEY_POPULATION_LV_TABLE);
 
             // Empty string means nothing has been saved yet, so the table stays empty.
             if (json != string.Empty)
@@ -131,7 +131,7 @@ namespace HomeScene
             var lvDatas = penLvDataList.ToArray();
             var popLvData = new PopulationLvData(lvDatas);
             string json = JsonUtility.ToJson(popLvData);
-            SaveManager.Instance.SaveString("key_population_lv_table", json);
+            SaveManager.Instance.SaveString(SaveKeyDefine.KEY_POPULATION_LV_TABLE, json);
             Debug.Log("### ペンギンデータレベルテーブル Json saved: " + json);
         }
     }

@@ -25,7 +25,7 @@ namespace HomeScene
             // DurationToDie 5 and 300.5 elapsed seconds giving 301 > 300.
             int sec = CommonBratalia.TimeManager.Instance.DiffSeconds(createdTime);
 
-            if (sec > dnaElement.DurationToDie * 60.0f)
+            if (sec > dnaElement.DurationToDie * HomeSetting.SecsPerMin)
             {
                 return true;
             }
@@ -41,7 +41,7 @@ namespace HomeScene
         {
             int day = CommonBratalia.TimeManager.Instance.DiffDays(mealGetTime);
 
-            return day > 7 ? true : false;
+            return day > HomeSetting.Day7 ? true : false;
         }
 
         /// <summary>
@@ -59,11 +59,11 @@ namespace HomeScene
 
             // Adult is tested before child so the later threshold wins; e.g. child 10, adult 30
             // gives 1801 s as Penguin03 and 601 s as Penguin02.
-            if (sec > dnaElement.DurationToAdult * 60.0f)
+            if (sec > dnaElement.DurationToAdult * HomeSetting.SecsPerMin)
             {
                 return CommonBratalia.PoolDefine.PooledObjType.Penguin03;
             }
-            if (sec > dnaElement.DurationToChild * 60.0f)
+            if (sec > dnaElement.DurationToChild * HomeSetting.SecsPerMin)
             {
                 return CommonBratalia.PoolDefine.PooledObjType.Penguin02;
             }
@@ -86,11 +86,11 @@ namespace HomeScene
             switch (nowType)
             {
                 case CommonBratalia.PoolDefine.PooledObjType.Penguin01:
-                    return dnaElement.DurationToChild * 60.0f;
+                    return dnaElement.DurationToChild * HomeSetting.SecsPerMin;
                 case CommonBratalia.PoolDefine.PooledObjType.Penguin02:
-                    return dnaElement.DurationToAdult * 60.0f;
+                    return dnaElement.DurationToAdult * HomeSetting.SecsPerMin;
                 case CommonBratalia.PoolDefine.PooledObjType.Penguin03:
-                    return dnaElement.DurationToDie * 60.0f;
+                    return dnaElement.DurationToDie * HomeSetting.SecsPerMin;
                 default:
                     Debug.LogWarning("引数エラー");
                     break;

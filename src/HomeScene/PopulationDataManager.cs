@@ -19,7 +19,7 @@ namespace HomeScene
         /// </summary>
         public List<PenguinData> LoadPopulationData()
         {
-            string str = SaveManager.Instance.LoadString("key_population");
+            string str = SaveManager.Instance.LoadString(SaveKeyDefine.KEY_POPULATION);
 
             List<PenguinData> pens = new List<PenguinData>();
 
@@ -48,7 +48,7 @@ namespace HomeScene
 
             string str = JsonUtility.ToJson(pd);
 
-            SaveManager.Instance.SaveString("key_population", str);
+            SaveManager.Instance.SaveString(SaveKeyDefine.KEY_POPULATION, str);
             Debug.Log("### ペンギンデータリスト Json saved: " + str);
         }
 

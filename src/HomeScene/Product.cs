@@ -147,7 +147,7 @@ namespace HomeScene {
 		void OnCollisionEnter( Collision collision ) {
 			// Falling onto the bottom plane returns the item to the pool unless it is still fading
 			// in.
-			if ( collision.gameObject.tag == "BottomPlane" ) {
+			if ( collision.gameObject.tag == HomeSetting.TagBottomPlane ) {
 				if ( isFadeAppearing ) {
 					return;
 				}

@@ -53,12 +53,11 @@ namespace HomeScene {
 			int minFromLastLogin = loginDatteTime.MinsFromLastLogin();
 
 			int levelElement = 0;
-			// Here 60 is used as a minute count: under 60 min gives level 0, under 1440 (one day)
-			// gives level 1, otherwise level 2.
-			if ( minFromLastLogin < saveRemainFrameCountMax ) {
+			// Under 60 min gives level 0, under 1440 (one day) gives level 1, otherwise level 2.
+			if ( minFromLastLogin < HomeSetting.Min60 ) {
 				levelElement = 0;
-			} else if ( minFromLastLogin >= saveRemainFrameCountMax
-				&& minFromLastLogin < 1440 )
+			} else if ( minFromLastLogin >= HomeSetting.Min60
+				&& minFromLastLogin < HomeSetting.MinADay )
 			{
 				levelElement = 1;
 			} else {
@@ -97,7 +96,7 @@ namespace HomeScene {
 			}
 
 			// 染まった円をランダムで配置
-			if ( levelElement == 0 && minFromLastLogin > 15 ) {
+			if ( levelElement == 0 && minFromLastLogin > HomeSetting.Min15 ) {
 				int productCount = rm.IntRandomRange( 0, 3 );
 
 				for ( int i = 0; i < productCount; i++ ) {
@@ -118,7 +117,7 @@ namespace HomeScene {
 			}
 
 			// 染まった小の配置
-			if ( minFromLastLogin > 15 ) {
+			if ( minFromLastLogin > HomeSetting.Min15 ) {
 				// Levels 0, 1, 2 give 10, 20, 30 crumbs; the cap of 30 holds the upper bound.
 				int productSmallCount = (levelElement + 1) * 10;
 				if ( productSmallCount > 30 ) {
@@ -226,33 +225,33 @@ namespace HomeScene {
 			// Purple 5 or 2, Yellow 6 or 3.
 			case Product.ProductType.Blue:
 				if ( !isFixedType ) {
-					addNormalCoin( 3 );
+					addNormalCoin( HomeSetting.ProductCoin_Blue );
 				} else {
-					addNormalCoin( 1 );
+					addNormalCoin( HomeSetting.FixedProductCoin_Blue );
 				}
 				break;
 
 			case Product.ProductType.Red:
 				if ( !isFixedType ) {
-					addNormalCoin( 4 );
+					addNormalCoin( HomeSetting.ProductCoin_Red );
 				} else {
-					addNormalCoin( 2 );
+					addNormalCoin( HomeSetting.FixedProductCoin_Red );
 				}
 				break;
 
 			case Product.ProductType.Purple:
 				if ( !isFixedType ) {
-					addNormalCoin( 5 );
+					addNormalCoin( HomeSetting.ProductCoin_Purple );
 				} else {
-					addNormalCoin( 2 );
+					addNormalCoin( HomeSetting.FixedProductCoin_Purple );
 				}
 				break;
 
 			case Product.ProductType.Yellow:
 				if ( !isFixedType ) {
-					addNormalCoin( 6 );
+					addNormalCoin( HomeSetting.ProductCoin_Yellow );
 				} else {
-					addNormalCoin( 3 );
+					addNormalCoin( HomeSetting.FixedProductCoin_Yellow );
 				}
 				break;
 			}

@@ -116,7 +116,7 @@ namespace HomeScene {
 		}
 
 		void OnCollisionEnter( Collision collision ) {
-			if ( collision.gameObject.tag == "BottomPlane" ) {
+			if ( collision.gameObject.tag == HomeSetting.TagBottomPlane ) {
 				if ( isFadeAppearing ) {
 					return;
 				}

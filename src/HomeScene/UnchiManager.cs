@@ -36,11 +36,11 @@ namespace HomeScene {
 			int levelElement = 0;
 			// Absence bands of <15, <60, <1440 minutes and more give 0 to 3 droppings for each
 			// creature.
-			if ( minFromLastLogin < 15 ) {
+			if ( minFromLastLogin < HomeSetting.Min15 ) {
 				levelElement = 0;
-			} else if ( minFromLastLogin >= 15 && minFromLastLogin < 60 ) {
+			} else if ( minFromLastLogin >= HomeSetting.Min15 && minFromLastLogin < HomeSetting.Min60 ) {
 				levelElement = 1;
-			} else if ( minFromLastLogin >= 60 && minFromLastLogin < 1440 ) {
+			} else if ( minFromLastLogin >= HomeSetting.Min60 && minFromLastLogin < HomeSetting.MinADay ) {
 				levelElement = 2;
 			} else {
 				levelElement = 3;
