@@ -72,8 +72,7 @@ namespace HomeScene
             }
 
             SpriteRenderer spriteRenderer = spriteTran.GetComponent<SpriteRenderer>();
-            Color col = new Color(0, 0, 0);
-            col = spriteRenderer.color;
+            Color col = spriteRenderer.color;
             float colA = col.a;
 
             // Alpha drops 0.004 per frame, so a fully opaque sprite takes 250 frames to vanish

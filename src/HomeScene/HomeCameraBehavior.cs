@@ -49,8 +49,7 @@ namespace HomeScene
 
         public void ZoomIn(float addVal)
         {
-            Vector3 moveVec = Vector3.zero;
-            moveVec = mTran.localPosition;
+            Vector3 moveVec = mTran.localPosition;
             moveVec.z += addVal;
             // Moves along a 45-degree diagonal: z by +addVal and y by -addVal.
             moveVec.y += -addVal;

@@ -426,11 +426,10 @@ namespace HomeScene
 			// 購入時の値段の検証
 			var itemParam = ItemDataBase.Instance.GetItemParam(itemNo);
 			var money = MoneyManager.Instance;
-			bool isError = false;
 
 			// The balance is checked before the item is created and added; on failure nothing is
 			// saved or charged.
-			isError = money.IsErrorNotFill(itemParam.coinType, itemParam.coin);
+			bool isError = money.IsErrorNotFill(itemParam.coinType, itemParam.coin);
 			if(isError)
 			{
 				Debug.LogWarning("購入処理エラー");
@@ -593,12 +592,11 @@ namespace HomeScene
 		void resumeCheck()
 		{
 			int minsThreshold = HomeSetting.Min30;
-			bool isOverLargeTime = false;
 
 			// A resume after more than 30 minutes since the last login restarts from the logo
 			// scene, but not while a present is open. Before loading finishes a resume does
 			// nothing, since the load itself scatters and records the login at its end.
-			isOverLargeTime = 
+			bool isOverLargeTime = 
 				(PlayerLoginDateTimeManager.Instance.MinsFromLastLogin() > minsThreshold 
 				&& isLoadDone
 				&& !presentMan.IsActive());

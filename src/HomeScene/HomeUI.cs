@@ -271,7 +271,7 @@ namespace HomeScene
 
             // Type 0 disables name editing and also blocks InteractablePenNameEditBtn from turning
             // it back on. Any other type allows it.
-            bool isActive = (currDispTypeNum != 0) ? true : false;
+            bool isActive = currDispTypeNum != 0;
             penNameEditButton.interactable = isActive;
             isPermitPenNameEditBtn = isActive;
         }

@@ -13,15 +13,13 @@ namespace HomeScene
         {
             // Parsing is done by TimeManager from the saved string format written by
             // InitCreatedTimeStr.
-            var time = TimeManager.Instance.ToDateTime(self.CreatedTimeStr);
-            return time;
+            return TimeManager.Instance.ToDateTime(self.CreatedTimeStr);
         }
 
         /// <summary>エサやり時刻取得</summary>
         public static System.DateTime MealGetTime(this PenguinData self)
         {
-            var time = TimeManager.Instance.ToDateTime(self.MealGetTimeStr);
-            return time;
+            return TimeManager.Instance.ToDateTime(self.MealGetTimeStr);
         }
 
         /// <summary>

@@ -1062,7 +1062,7 @@ namespace HomeScene
 			float random = RandomManager.Instance.FloatRandomRange (0, 1);
 			// About 78% of meals are good. Good meals fill the stomach and later become products;
 			// bad ones later become droppings. Both are queued in order in stomachList.
-			bool isGood = random <= 0.78 ? true : false;
+			bool isGood = random <= 0.78;
 			stomachList.Add (isGood);
 
 			if (isGood) {
@@ -1927,9 +1927,7 @@ namespace HomeScene
 		/// </summary>
 		private IEnumerator corTouchBound (System.Action cb)
 		{
-			Vector3 origSclVec = Vector3.one;
-			origSclVec = myScale;
-			Vector3 scaleVec = origSclVec;
+			Vector3 scaleVec = myScale;
 
 			float delta = 0.1f;
 			for (int i = 0; i < 2; i++) {
@@ -1964,7 +1962,7 @@ namespace HomeScene
 		{
 			int diffMinute = TimeManager.Instance.DiffMinutes (myParam.mealGetTime);
 
-			return diffMinute > Min15 ? true : false;
+			return diffMinute > Min15;
 		}
 
 		/// <summary>

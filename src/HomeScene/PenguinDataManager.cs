@@ -111,7 +111,7 @@ namespace HomeScene
             penData.Name = name;
             penData.InitCreatedTimeStr();
             penData.InitDnaElement(penDnaElement);
-            penData.IsMale = RandomManager.Instance.IntRandomRange(0, 2) == 0 ? true : false;
+            penData.IsMale = RandomManager.Instance.IntRandomRange(0, 2) == 0;
         }
 
         /// <summary>

@@ -33,14 +33,11 @@ namespace HomeScene
             // 体色はまとめてどちらか片方の親から遺伝する
             var isInherit = randInherit();
 
-            var eggBodyColor = new Color();
-            eggBodyColor = isInherit ? dnaElement.EggBodyColor : otherDna.dnaElement.EggBodyColor;
+            var eggBodyColor = isInherit ? dnaElement.EggBodyColor : otherDna.dnaElement.EggBodyColor;
 
-            var childBodyColor = new Color();
-            childBodyColor = isInherit ? dnaElement.ChildBodyColor : otherDna.dnaElement.ChildBodyColor;
+            var childBodyColor = isInherit ? dnaElement.ChildBodyColor : otherDna.dnaElement.ChildBodyColor;
 
-            var adultBodyColor = new Color();
-            adultBodyColor = isInherit ? dnaElement.AdultBodyColor : otherDna.dnaElement.AdultBodyColor;
+            var adultBodyColor = isInherit ? dnaElement.AdultBodyColor : otherDna.dnaElement.AdultBodyColor;
 
             // Each remaining trait gets its own coin flip, so traits can mix from both parents.
             var isInheritScale = randInherit();

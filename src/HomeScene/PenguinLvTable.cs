@@ -94,7 +94,7 @@ namespace HomeScene
                     data.lv++;
                     data.penType = penType;
 
-                    if (isSave == true) { Save(); }
+                    if (isSave) { Save(); }
 
                     return data.lv;
                 }
@@ -111,7 +111,7 @@ namespace HomeScene
 
             // A lower stage overwrites penType, so a later advance raises the level again.
             data.penType = penType;
-            if (isSave == true) { Save(); }
+            if (isSave) { Save(); }
 
             return data.lv;
         }

@@ -41,7 +41,7 @@ namespace HomeScene
         {
             int day = CommonBratalia.TimeManager.Instance.DiffDays(mealGetTime);
 
-            return day > HomeSetting.Day7 ? true : false;
+            return day > HomeSetting.Day7;
         }
 
         /// <summary>

@@ -87,10 +87,9 @@ namespace HomeScene
         /// </summary>
         public void ResetPopulationData()
         {
-            List<PenguinData> emp = new List<PenguinData>();
             // Clears the list and overwrites the saved flock with an empty one, so the next load
             // starts as a first play.
-            activePenguinDataList = emp;
+            activePenguinDataList = new List<PenguinData>();
 
             SavePopulationData();
         }

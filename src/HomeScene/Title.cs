@@ -35,8 +35,7 @@ namespace HomeScene {
             float deltaAlpha = diffAlpha / div;
 			var wait = new WaitForSeconds( 1f / coefDiv );
 
-			var setColor = new Color( 0f, 0f, 0f );
-			setColor = image.color;
+			var setColor = image.color;
 
 			var isDone = false;
 			while ( !isDone ) {
