@@ -479,10 +479,10 @@ namespace HomeScene
 
 		void onGetReviewReward()
 		{
-			var rewardparam = RewardDataBase.Instance.GetReviewReward();
-			var sprite = ItemDataBase.Instance.GetItemParam(rewardparam.itemNo).sprite;
+			var rewardParam = RewardDataBase.Instance.GetReviewReward();
+			var sprite = ItemDataBase.Instance.GetItemParam(rewardParam.itemNo).sprite;
 
-			getReward(rewardparam, sprite, 1f);
+			getReward(rewardParam, sprite, 1f);
 			reviewRewardUI.ReviewRewardManager.SavePlayerGetReward(true);
 			homeUI.SetActiveAttentionBox(false);
 		}
@@ -621,16 +621,16 @@ namespace HomeScene
 		{
 			// Input and every overlay canvas are disabled before the scene switch so nothing can
 			// be pressed during the load.
-			disableControler();
+			disableController();
 			SceneManager.LoadScene(SceneName.Logo);
 		}
 
 		void transitionToLanguageSettingScene()
 		{
-			disableControler();
+			disableController();
 			SceneManager.LoadScene(SceneName.LanguageSelect);
 		}
-		void disableControler()
+		void disableController()
 		{
 			HomeTouchManager.Instance.SetPermit(false);
 			homeUI.InteractableUsualBtns(false);

@@ -51,11 +51,11 @@ namespace HomeScene
         /// Only fixed furniture is listed here; the piece being dragged is held in currFurniture
         /// until it is decided.
         /// </summary>
-        private List<Furniture> equipedFunitList = new List<Furniture>();
+        private List<Furniture> equipedFurnitureList = new List<Furniture>();
         /// <summary>
         /// Callers get a read-only view, so adding and removing stays inside this class.
         /// </summary>
-        public IList<Furniture> EquipFunitList{get{return equipedFunitList.AsReadOnly();}}
+        public IList<Furniture> EquipFurnitureList{get{return equipedFurnitureList.AsReadOnly();}}
         private List<Carpet> equipedCarpetList = new List<Carpet>();
         public IList<Carpet> EquipCarpetList{get{return equipedCarpetList.AsReadOnly();}}
         private Furniture currFurniture;
@@ -63,7 +63,7 @@ namespace HomeScene
         /// <summary>
         /// Scales touch deltas into movement; a drag of 100 units moves the piece 4 units.
         /// </summary>
-        private const float CoefFunitSpeed = 0.04f;
+        private const float CoefFurnitureSpeed = 0.04f;
         
         private Coroutine checkFurnitureRoutine;
         /// <summary>
@@ -117,15 +117,15 @@ namespace HomeScene
                 // pass, so a restore must not overlap an active placement.
                 currItemNo = data.No;
                 currItemId = data.Id;
-                var funitPrefab = ItemDataBase.Instance.GetItemParam(currItemNo).prefab;
-                var furniture = Instantiate(funitPrefab).GetComponent<Furniture>();
+                var furniturePrefab = ItemDataBase.Instance.GetItemParam(currItemNo).prefab;
+                var furniture = Instantiate(furniturePrefab).GetComponent<Furniture>();
                 furniture.Init(currItemId);
                 // Position is set before parenting, so the saved world position and rotation carry
                 // over unchanged.
                 furniture.transform.position = new Vector3(data.px, data.py, data.pz);
                 furniture.transform.rotation = Quaternion.AngleAxis(data.yRot, Vector3.up);
                 furniture.transform.SetParent(furnitureParent);
-                equipedFunitList.Add(furniture);
+                equipedFurnitureList.Add(furniture);
                 currFurniture = null;
                 currItemNo = -1;
                 currItemId = -1;
@@ -205,7 +205,7 @@ namespace HomeScene
                 removeHat(currItemId, true);
             }else if(type == ItemDataBase.Type.Furniture)
             {
-                removeFurniure();
+                removeFurniture();
             }else if(type == ItemDataBase.Type.Carpet)
             {
                 removeCarpet();
@@ -236,12 +236,12 @@ namespace HomeScene
         }
         
         
-        private void removeFurniure()
+        private void removeFurniture()
         {
             // First throws if no equipped furniture has this id, so only ids that are currently
             // equipped may be passed.
-            currFurniture = equipedFunitList.First(f=>f.Id == currItemId);
-            equipedFunitList.Remove(currFurniture);
+            currFurniture = equipedFurnitureList.First(f=>f.Id == currItemId);
+            equipedFurnitureList.Remove(currFurniture);
             ItemDataListManager.Instance.ChangeState(currItemId, ItemDataManager.State.Stock);
             destroyCurrFurniture();
         }
@@ -294,8 +294,8 @@ namespace HomeScene
         {
             itemPutUI.Setup(Mode.Furniture);
             itemPutUI.SetActive(true);
-            var funitPrefab = ItemDataBase.Instance.GetItemParam(currItemNo).prefab;
-            currFurniture = Instantiate(funitPrefab).GetComponent<Furniture>();
+            var furniturePrefab = ItemDataBase.Instance.GetItemParam(currItemNo).prefab;
+            currFurniture = Instantiate(furniturePrefab).GetComponent<Furniture>();
             currFurniture.Init(currItemId);
             currFurniture.PickUp();
             // The handle is kept so decide and cancel can stop the check loop.
@@ -308,8 +308,8 @@ namespace HomeScene
             // move and decide.
             itemPutUI.Setup(Mode.Furniture);
             itemPutUI.SetActive(true);
-            var funitPrefab = ItemDataBase.Instance.GetItemParam(currItemNo).prefab;
-            currCarpet = Instantiate(funitPrefab).GetComponent<Carpet>();
+            var carpetPrefab = ItemDataBase.Instance.GetItemParam(currItemNo).prefab;
+            currCarpet = Instantiate(carpetPrefab).GetComponent<Carpet>();
             currCarpet.Init(currItemId);
             currCarpet.PickUp();
             // Carpets get no collision check, so they always show the OK material and the decide
@@ -333,12 +333,12 @@ namespace HomeScene
             {
                 if(currFurniture == null) return;
                 if(currFurniture.CurState != Furniture.State.PickUp) return;
-                currFurniture.Move(deltaPos * CoefFunitSpeed);
+                currFurniture.Move(deltaPos * CoefFurnitureSpeed);
             }else if(curMode == Mode.Carpet)
             {
                 if(currCarpet == null) return;
                 if(currCarpet.CurState != Carpet.State.PickUp) return;
-                currCarpet.Move(deltaPos * CoefFunitSpeed);
+                currCarpet.Move(deltaPos * CoefFurnitureSpeed);
             }
         }
 
@@ -462,7 +462,7 @@ namespace HomeScene
             StopCoroutine(checkFurnitureRoutine);
             currFurniture.Fix();
             currFurniture.transform.SetParent(furnitureParent);
-            equipedFunitList.Add(currFurniture);
+            equipedFurnitureList.Add(currFurniture);
             var dataList = ItemDataListManager.Instance;
             var pos = currFurniture.transform.position;
             // Only the yaw is saved; the restore rebuilds rotation about the up axis alone.

@@ -27,17 +27,17 @@ namespace HomeScene
             {
                 return;
             }
-            var Meal = obj.GetComponent<Meal>();
+            var meal = obj.GetComponent<Meal>();
 
             // The meal drops from height 20 at a random point between -15 and 15 on both x and z.
             obj.transform.position = new Vector3(RandomManager.Instance.FloatRandomRange(-15f, 15f), 20f, RandomManager.Instance.FloatRandomRange(-15f, 15f));
             // ノーマルコイン消費
-            var MM = MoneyManager.Instance;
+            var money = MoneyManager.Instance;
             // A coin is charged only while the balance is above 50; at 50 or below the food is
             // free.
-            if (MM.CurrNormalMoney.Value > HomeSetting.FixNormalCoinMealCost)
+            if (money.CurrNormalMoney.Value > HomeSetting.FixNormalCoinMealCost)
             {
-                MM.SubNormalMoney(1, false);
+                money.SubNormalMoney(1, false);
                 // Drops that come while a save is pending do not restart the wait, so a run of
                 // drops gives one save about 3 seconds after the first.
                 if (!isRunningSaveWaitRoutine)
@@ -50,7 +50,7 @@ namespace HomeScene
                 }
             }
 
-            Meal.Init();
+            meal.Init();
         }
 
         bool isRunningSaveWaitRoutine = false;

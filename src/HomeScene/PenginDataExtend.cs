@@ -30,7 +30,7 @@ namespace HomeScene
             // Indices follow PenguinDnaElement.Def; reordering Def without changing this and
             // InitDnaElement corrupts saved penguins.
             var eggBodyColor = new Color(self.DnaFloatList[0], self.DnaFloatList[1], self.DnaFloatList[2]);
-            var chlidBodyColor = new Color(self.DnaFloatList[3], self.DnaFloatList[4], self.DnaFloatList[5]);
+            var childBodyColor = new Color(self.DnaFloatList[3], self.DnaFloatList[4], self.DnaFloatList[5]);
             var adultBodyColor = new Color(self.DnaFloatList[6], self.DnaFloatList[7], self.DnaFloatList[8]);
             // Enums are stored as floats and cast back through int; values stay exact for small
             // enum numbers.
@@ -44,9 +44,9 @@ namespace HomeScene
             var durationToAdult = self.DnaFloatList[15];
             var durationToDie = self.DnaFloatList[16];
 
-            var dnaElementSo = new PenguinDnaElement(eggBodyColor, chlidBodyColor, adultBodyColor, shaderType, bodyScale,
+            var dnaElement = new PenguinDnaElement(eggBodyColor, childBodyColor, adultBodyColor, shaderType, bodyScale,
                                                      productType, productionAmount, hiddenType, durationToChild, durationToAdult, durationToDie);
-            return dnaElementSo;
+            return dnaElement;
         }
 
         /// <summary>
@@ -58,9 +58,9 @@ namespace HomeScene
             // Meal time is set 60 minutes before creation so the new penguin starts already due
             // for a meal, as far as MealGetTime is compared against now.
             var now = TimeManager.Instance.Now();
-            var agoScale = now.AddMinutes(-HomeSetting.Min60);
+            var ago = now.AddMinutes(-HomeSetting.Min60);
             var nowStr = TimeManager.Instance.ToStringForSave(now);
-            var agoStr = TimeManager.Instance.ToStringForSave(agoScale);
+            var agoStr = TimeManager.Instance.ToStringForSave(ago);
             self.CreatedTimeStr = nowStr;
             self.MealGetTimeStr = agoStr;
         }
@@ -144,8 +144,8 @@ namespace HomeScene
 
             // Rebuilds the element from the float array, so the log shows what a save would
             // restore.
-            var dnaElementSo = self.RestoreDnaElement();
-            dnaElementSo.DebugLog();
+            var dnaElement = self.RestoreDnaElement();
+            dnaElement.DebugLog();
 
             DebugExtend.Log("------------------------------------------------", DebugExtend.StrColor.black);
         }

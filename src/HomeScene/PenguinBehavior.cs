@@ -657,7 +657,7 @@ namespace HomeScene
 				// Checked before the MoveToAttractor skip so the walk is cancelled as soon as no
 				// attractor is left in range.
 				if (curBehaviorType == BehaviorType.MoveToAttractor) {
-					checkAwareNoAttactor ();
+					checkAwareNoAttractor ();
 				}
 
 				if (curBehaviorType == BehaviorType.MoveToMeal) {
@@ -1791,7 +1791,7 @@ namespace HomeScene
 			}, 1.4f, 2));
 		}
 
-		private void checkAwareNoAttactor ()
+		private void checkAwareNoAttractor ()
 		{
 			Collider[] attractorCols = getAroundCols (parentTransform.position, AwareAttractorRadius,
 				ObjectLayer.Attractor);
@@ -1809,14 +1809,14 @@ namespace HomeScene
 
 		private void awareDeadPen ()
 		{
-			Collider[] reverseCols = getAroundCols (parentTransform.position, AwareDeadPenRadius,
+			Collider[] deadPenCols = getAroundCols (parentTransform.position, AwareDeadPenRadius,
 				ObjectLayer.DeadPen);
 
-			if (reverseCols.Length == 0) {
+			if (deadPenCols.Length == 0) {
 				return;
 			}
 
-			foreach (Collider col in reverseCols) {
+			foreach (Collider col in deadPenCols) {
 				myEmotion.ShowEmotion (PenguinEmotion.Type.Sad, 1, PenguinEmotion.DispTime.Short, PenguinEmotion.BoundSpeed.Normal);
 				curBehaviorType = BehaviorType.AwareDeadPen;
 				curTargetObj = col.gameObject;
@@ -2007,8 +2007,8 @@ namespace HomeScene
 			actionRoutine = StartCoroutine (corStan (3, () => {
 
 				// A penguin that is full with an empty stomach sleeps after producing.
-				bool isHungry = fillPoint >= fillPointMax && stomachList.Count == 0;
-				if (isHungry) {
+				bool isFull = fillPoint >= fillPointMax && stomachList.Count == 0;
+				if (isFull) {
 					sleep ();
 				} else {
 					curBehaviorType = BehaviorType.Stop;

@@ -58,9 +58,9 @@ namespace HomeScene
             var durationToDie = dnaElement.DurationToDie;
 
             // Offspring always get the Standard shader, whatever the parents use.
-            var dnaElementSo = new PenguinDnaElement(eggBodyColor, childBodyColor, adultBodyColor, PenguinDnaSetting.ShaderType.Standard, bodyScale,
+            var childDnaElement = new PenguinDnaElement(eggBodyColor, childBodyColor, adultBodyColor, PenguinDnaSetting.ShaderType.Standard, bodyScale,
                                                      productType, productionAmount, hiddenType, durationToChild, durationToAdult, durationToDie);
-            cb(dnaElementSo);
+            cb(childDnaElement);
         }
 
         /// <summary>

@@ -462,8 +462,8 @@ namespace HomeScene
                 return null;
             }
 
-            Penguin containItemId = penNotHaveItem.FirstOrDefault(p => p.OwnData.Id == id);
-            if (containItemId == null)
+            Penguin currentPen = penNotHaveItem.FirstOrDefault(p => p.OwnData.Id == id);
+            if (currentPen == null)
             {
                 // id: 持たない者がいない場合はリストから外れた位置にある
                 id = -1;

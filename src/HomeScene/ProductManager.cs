@@ -49,8 +49,8 @@ namespace HomeScene {
 		/// 配置：最初の1度のみ
 		/// </summary>
 		public void RandomPut( Population population ) {
-			PlayerLoginDateTimeManager loginDatteTime = PlayerLoginDateTimeManager.Instance;
-			int minFromLastLogin = loginDatteTime.MinsFromLastLogin();
+			PlayerLoginDateTimeManager loginDateTime = PlayerLoginDateTimeManager.Instance;
+			int minFromLastLogin = loginDateTime.MinsFromLastLogin();
 
 			int levelElement = 0;
 			// Under 60 min gives level 0, under 1440 (one day) gives level 1, otherwise level 2.

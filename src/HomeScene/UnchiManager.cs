@@ -30,8 +30,8 @@ namespace HomeScene {
 		/// 配置：最初の1度のみ
 		/// </summary>
 		public void RandomPut( int penCount ) {
-			PlayerLoginDateTimeManager loginDatteTime = PlayerLoginDateTimeManager.Instance;
-			int minFromLastLogin = loginDatteTime.MinsFromLastLogin();
+			PlayerLoginDateTimeManager loginDateTime = PlayerLoginDateTimeManager.Instance;
+			int minFromLastLogin = loginDateTime.MinsFromLastLogin();
 
 			int levelElement = 0;
 			// Absence bands of <15, <60, <1440 minutes and more give 0 to 3 droppings for each
