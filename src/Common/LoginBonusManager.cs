@@ -24,7 +24,7 @@ namespace Common
                 StartCoroutine(corCheckAdReady(() =>
                 {
                     GlobalDialog.Instance.DisplaySelectDialog(
-                        SingletonMonoBehaviour<CommonImageDataBase>.Instance.BlueCoin,
+                        CommonImageDataBase.Instance.BlueCoin,
                         IngameTextManager.Instance.Dialog.LoginBonus.Main,
                         IngameTextManager.Instance.Dialog.LoginBonus.Confirm,
                         IngameTextManager.Instance.Dialog.LoginBonus.WatchAd,
@@ -51,7 +51,7 @@ namespace Common
         }
         private IEnumerator corCheckAdReady(Action cb) {
             WaitForSeconds wait = new WaitForSeconds(1);
-            AdManager adMan = SingletonMonoBehaviour<AdManager>.Instance;
+            AdManager adMan = AdManager.Instance;
             // Polls once a second with no time limit while the ad is not ready.
             while (!adMan.IsReadyAdMovie)
             {

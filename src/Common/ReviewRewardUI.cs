@@ -31,7 +31,7 @@ namespace Common
 
         public void Init(System.Action cbReceive){
             // 飴8000の画像に変更
-            var itemParam = SingletonMonoBehaviour<ItemDataBase>.Instance.GetItemParam(ItemNo);
+            var itemParam = ItemDataBase.Instance.GetItemParam(ItemNo);
             Sprite itemSprite = itemParam.sprite;
 
             // ダイアログのOKが押された時の処理
