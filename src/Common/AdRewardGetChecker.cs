@@ -55,7 +55,7 @@ namespace Common
         {
             var save = SaveManager.Instance;
             var time = TimeManager.Instance;
-            int count = save.LoadInt("key_ad_reward_get_count_oneday", 0);
+            int count = save.LoadInt(SaveKeyDefine.KEY_AD_REWARD_GET_COUNT_ONEDAY, 0);
             // A count of zero with a saved date is treated like a first reward and simply
             // incremented.
             if(IsSavedLastDate() && count > 0) {
@@ -75,8 +75,8 @@ namespace Common
             // The time is saved after the count so that CanPushDateTime measures the wait from
             // this reward.
             string dateTimeStr = time.ToStringForSave(time.Now());
-            save.SetInt("key_ad_reward_get_count_oneday", count);
-            save.SaveString("key_ad_reward_last_get_date", dateTimeStr);
+            save.SetInt(SaveKeyDefine.KEY_AD_REWARD_GET_COUNT_ONEDAY, count);
+            save.SaveString(SaveKeyDefine.KEY_AD_REWARD_LAST_GET_DATE, dateTimeStr);
         }
 
         /// <summary>
@@ -88,7 +88,7 @@ namespace Common
             // Must run before the count is read, or yesterday's count would still block the button
             // today.
             checkSavedDate();   //上限到達回数カウンタの管理
-            int todayCount = save.LoadInt("key_ad_reward_get_count_oneday", 0);
+            int todayCount = save.LoadInt(SaveKeyDefine.KEY_AD_REWARD_GET_COUNT_ONEDAY, 0);
             Debug.Log("本日の合計押下回数:" + todayCount);
             return todayCount < maxGetCount;
         }
@@ -96,7 +96,7 @@ namespace Common
         public DateTime CanPushDateTime() {
             var save = SaveManager.Instance;
             var time = TimeManager.Instance;
-            int todayCount = save.LoadInt("key_ad_reward_get_count_oneday", 0);
+            int todayCount = save.LoadInt(SaveKeyDefine.KEY_AD_REWARD_GET_COUNT_ONEDAY, 0);
             // Callers should check CanPushBtn first; when the limit is reached or no date is
             // saved, this falls through to the current time.
             if(todayCount < maxGetCount && IsSavedLastDate())
@@ -130,14 +130,14 @@ namespace Common
                 {
                     // Only the count is cleared; the old date stays, so CanPushDateTime still
                     // waits from the last reward.
-                    save.SaveInt("key_ad_reward_get_count_oneday", 0);
+                    save.SaveInt(SaveKeyDefine.KEY_AD_REWARD_GET_COUNT_ONEDAY, 0);
                 }
             }
         }
 
         public bool IsSavedLastDate() {
             var save = SaveManager.Instance;
-            bool res = save.HasKey("key_ad_reward_last_get_date");
+            bool res = save.HasKey(SaveKeyDefine.KEY_AD_REWARD_LAST_GET_DATE);
             return res;
         }
 
@@ -149,7 +149,7 @@ namespace Common
         {
             var save = SaveManager.Instance;
             var time = TimeManager.Instance;
-            string savedDateStr = save.LoadString("key_ad_reward_last_get_date");
+            string savedDateStr = save.LoadString(SaveKeyDefine.KEY_AD_REWARD_LAST_GET_DATE);
             return time.ToDateTime(savedDateStr);
         }
     }

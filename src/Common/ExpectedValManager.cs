@@ -30,13 +30,11 @@ namespace Common
 
         public bool IsDecideGetA()
         {
-            var key = "key_reward_a_expected_val";
-            return this.isDecide(key, footCutValA, addValA, defaultValA);
+            return this.isDecide(SaveKeyDefine.KEY_REWARD_A_EXPECTED_VAL, footCutValA, addValA, defaultValA);
         }
         public bool IsDecideGetS()
         {
-            var key = "key_reward_s_expected_val";
-            return this.isDecide(key, footCutValS, addValS, defaultValS);
+            return this.isDecide(SaveKeyDefine.KEY_REWARD_S_EXPECTED_VAL, footCutValS, addValS, defaultValS);
         }
 
         /// <summary>

@@ -44,11 +44,11 @@ namespace Common
         public void Load()
         {
             // A first run starts with 20 normal coins.
-            currNormalMoney.Value = CommonBratalia.SaveManager.Instance.LoadInt("key_normal_money", 20);
-            currRareMoney.Value = CommonBratalia.SaveManager.Instance.LoadInt("key_rare_money", 0);
+            currNormalMoney.Value = CommonBratalia.SaveManager.Instance.LoadInt(SaveKeyDefine.KEY_NORMAL_MONEY, HomeScene.HomeSetting.FirstNormalMoney);
+            currRareMoney.Value = CommonBratalia.SaveManager.Instance.LoadInt(SaveKeyDefine.KEY_RARE_MONEY, HomeScene.HomeSetting.FirstRareMoney);
             // This writes both keys on a first run, and also whenever the loaded balance happens
             // to be 20.
-            if (currNormalMoney.Value == 20)
+            if (currNormalMoney.Value == HomeScene.HomeSetting.FirstNormalMoney)
             {
                 Save();
             }
@@ -56,8 +56,8 @@ namespace Common
 
         public void Save()
         {
-            CommonBratalia.SaveManager.Instance.SaveInt("key_normal_money", currNormalMoney.Value);
-            CommonBratalia.SaveManager.Instance.SaveInt("key_rare_money", currRareMoney.Value);
+            CommonBratalia.SaveManager.Instance.SaveInt(SaveKeyDefine.KEY_NORMAL_MONEY, currNormalMoney.Value);
+            CommonBratalia.SaveManager.Instance.SaveInt(SaveKeyDefine.KEY_RARE_MONEY, currRareMoney.Value);
             UnityEngine.Debug.Log($"お金セーブ 普通金:{CurrNormalMoney}  レア金:{CurrRareMoney}");
         }
 
@@ -128,7 +128,7 @@ namespace Common
         {
             currNormalMoney.Value += num;
             // With isSave false only SetInt runs; the SaveInt calls in Save are skipped.
-            CommonBratalia.SaveManager.Instance.SetInt("key_normal_money", currNormalMoney.Value);
+            CommonBratalia.SaveManager.Instance.SetInt(SaveKeyDefine.KEY_NORMAL_MONEY, currNormalMoney.Value);
             if (isSave)
             {
                 this.Save();
@@ -139,14 +139,14 @@ namespace Common
         {
             // Rare coin changes always go through Save.
             currRareMoney.Value += num;
-            CommonBratalia.SaveManager.Instance.SetInt("key_rare_money", currRareMoney.Value);
+            CommonBratalia.SaveManager.Instance.SetInt(SaveKeyDefine.KEY_RARE_MONEY, currRareMoney.Value);
             this.Save();
         }
 
         public void SubNormalMoney(int num, bool isSave)
         {
             currNormalMoney.Value -= num;
-            CommonBratalia.SaveManager.Instance.SetInt("key_normal_money", currNormalMoney.Value);
+            CommonBratalia.SaveManager.Instance.SetInt(SaveKeyDefine.KEY_NORMAL_MONEY, currNormalMoney.Value);
             if (isSave)
             {
                 this.Save();
@@ -156,7 +156,7 @@ namespace Common
         public void SubRareMoney(int num)
         {
             currRareMoney.Value -= num;
-            CommonBratalia.SaveManager.Instance.SetInt("key_rare_money", currRareMoney.Value);
+            CommonBratalia.SaveManager.Instance.SetInt(SaveKeyDefine.KEY_RARE_MONEY, currRareMoney.Value);
             this.Save();
         }
     }

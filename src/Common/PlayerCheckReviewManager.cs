@@ -20,16 +20,12 @@ namespace Common
 
         public bool IsPlayerChecked()
         {
-            // The same key string is used by SavePlayerChecked. Renaming one side loses the saved
-            // flag.
-            var key = "key_player_watch_review_dialog";
-            return CommonBratalia.SaveManager.Instance.LoadBool(key, false);
+            return CommonBratalia.SaveManager.Instance.LoadBool(SaveKeyDefine.KEY_PLAYER_WATCH_REVIEW_DIALOG, false);
         }
 
         public void SavePlayerChecked(bool isChecked)
         {
-            var key = "key_player_watch_review_dialog";
-            CommonBratalia.SaveManager.Instance.SaveBool(key, isChecked);
+            CommonBratalia.SaveManager.Instance.SaveBool(SaveKeyDefine.KEY_PLAYER_WATCH_REVIEW_DIALOG, isChecked);
         }
     }
 }

@@ -20,16 +20,12 @@ namespace Common
 
         public bool IsPlayerChecked()
         {
-            // The same key string is used by SavePlayerChecked. Renaming one side loses the saved
-            // flag.
-            var key = "key_player_checked_shop";
-            return CommonBratalia.SaveManager.Instance.LoadBool(key, false);
+            return CommonBratalia.SaveManager.Instance.LoadBool(SaveKeyDefine.KEY_PLAYER_CHECKED_SHOP, false);
         }
 
         public void SavePlayerChecked(bool isChecked)
         {
-            var key = "key_player_checked_shop";
-            CommonBratalia.SaveManager.Instance.SaveBool(key, isChecked);
+            CommonBratalia.SaveManager.Instance.SaveBool(SaveKeyDefine.KEY_PLAYER_CHECKED_SHOP, isChecked);
         }
     }
 }

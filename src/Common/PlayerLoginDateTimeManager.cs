@@ -22,8 +22,7 @@ namespace Common
         // ザ・前回ログイン日時
         public DateTime LastLoginDateTime()
         {
-            var key = "key_player_last_login_datetime";
-            var dtstr = CommonBratalia.SaveManager.Instance.LoadString(key);
+            var dtstr = CommonBratalia.SaveManager.Instance.LoadString(SaveKeyDefine.KEY_PLAYER_LAST_LOGIN_DATETIME);
             var tMgr = CommonBratalia.TimeManager.Instance;
             // An empty string means no login was saved yet, so a first run reads as logging in
             // right now.
@@ -45,17 +44,15 @@ namespace Common
         // ログイン時刻の保存
         public void SaveLoginTime()
         {
-            var key = "key_player_last_login_datetime";
             var tMgr = TimeManager.Instance;
             var dtstr = tMgr.ToStringForSave(tMgr.Now());
-            CommonBratalia.SaveManager.Instance.SaveString(key, dtstr);
+            CommonBratalia.SaveManager.Instance.SaveString(SaveKeyDefine.KEY_PLAYER_LAST_LOGIN_DATETIME, dtstr);
         }
 
         // 最後にログインボーナスを受け取った日時
         public DateTime LoginBonusGetDateTime()
         {
-            var key = "key_player_login_bonus_get_datetime";
-            var dtstr = CommonBratalia.SaveManager.Instance.LoadString(key);
+            var dtstr = CommonBratalia.SaveManager.Instance.LoadString(SaveKeyDefine.KEY_PLAYER_LOGIN_BONUS_GET_DATETIME);
             var tMgr = CommonBratalia.TimeManager.Instance;
 
             // With nothing saved, a first run looks as if the bonus was taken a day earlier.
@@ -69,19 +66,16 @@ namespace Common
         // ログインボーナス時刻の保存
         public void SaveLoginBonusGetTime()
         {
-            // This key must match the one read in LoginBonusGetDateTime.
-            var key = "key_player_login_bonus_get_datetime";
             var tMgr = TimeManager.Instance;
             var dtstr = tMgr.ToStringForSave(tMgr.Now());
-            CommonBratalia.SaveManager.Instance.SaveString(key, dtstr);
+            CommonBratalia.SaveManager.Instance.SaveString(SaveKeyDefine.KEY_PLAYER_LOGIN_BONUS_GET_DATETIME, dtstr);
         }
 
         // ログイン回数取得
         public int LoadLoginCount()
         {
-            var key = "key_player_login_count";
             // The count defaults to 1, so the first AddLoginCountAndSave stores 2.
-            return CommonBratalia.SaveManager.Instance.LoadInt(key, 1);
+            return CommonBratalia.SaveManager.Instance.LoadInt(SaveKeyDefine.KEY_PLAYER_LOGIN_COUNT, 1);
         }
 
         // ログイン回数の加算と保存
@@ -92,8 +86,7 @@ namespace Common
             var currCount = this.LoadLoginCount();
             currCount++;
             Debug.Log("ログイン合計回数:" + currCount);
-            var key = "key_player_login_count";
-            CommonBratalia.SaveManager.Instance.SaveInt(key, currCount);
+            CommonBratalia.SaveManager.Instance.SaveInt(SaveKeyDefine.KEY_PLAYER_LOGIN_COUNT, currCount);
         }
     }
 }

@@ -96,7 +96,7 @@ namespace Common
         }
 
         DateTime playerSSShareBonusGetDateTime() {
-            string registerStr = SaveManager.Instance.LoadString("key_player_ss_share_bonus_get_datetime");
+            string registerStr = SaveManager.Instance.LoadString(SaveKeyDefine.KEY_PLAYER_SS_SHARE_BONUS_GET_DATETIME);
             TimeManager time = TimeManager.Instance;
             if (registerStr == string.Empty)
             {
@@ -110,7 +110,7 @@ namespace Common
         public void SaveSSShareBonusGetTime() {
             TimeManager time = TimeManager.Instance;
             string dataTimeStr = time.ToStringForSave(time.Now());
-            SaveManager.Instance.SaveString("key_player_ss_share_bonus_get_datetime", dataTimeStr);
+            SaveManager.Instance.SaveString(SaveKeyDefine.KEY_PLAYER_SS_SHARE_BONUS_GET_DATETIME, dataTimeStr);
         }
     }
 }

@@ -10,11 +10,11 @@ namespace Common
     public class ReviewRewardManager : MonoBehaviour
     {
         public bool IsPlayerGetReward() {
-            return SaveManager.Instance.LoadBool("key_player_review_reward_get", false);
+            return SaveManager.Instance.LoadBool(SaveKeyDefine.KEY_PLAYER_REVIEW_REWARD_GET, false);
         }
 
         public void SavePlayerGetReward(bool isGet) {
-            SaveManager.Instance.SaveBool("key_player_review_reward_get", isGet);
+            SaveManager.Instance.SaveBool(SaveKeyDefine.KEY_PLAYER_REVIEW_REWARD_GET, isGet);
         }
         
         /// <summary>
@@ -23,7 +23,7 @@ namespace Common
         /// <returns></returns>
         public bool IsReviewRewardDisplayDate() {
             TimeManager time = TimeManager.Instance;
-            string displayDateStr = SaveManager.Instance.LoadString("key_review_reward_display_datetime");
+            string displayDateStr = SaveManager.Instance.LoadString(SaveKeyDefine.KEY_REVIEW_REWARD_DISPLAY_DATETIME);
             // Also true when nothing has been saved yet, so the prompt appears the first time.
             if (displayDateStr == string.Empty)
             {
@@ -46,7 +46,7 @@ namespace Common
             DateTime tommrow = now.AddDays(addDay);
             string tommrowStr = time.ToStringForSave(tommrow);
 
-            SaveManager.Instance.SaveString("key_review_reward_display_datetime", tommrowStr);
+            SaveManager.Instance.SaveString(SaveKeyDefine.KEY_REVIEW_REWARD_DISPLAY_DATETIME, tommrowStr);
         }
     }
 }
