@@ -99,8 +99,6 @@ namespace Common {
         }
 
         void checkCanPush() {
-            var manager = SaveManager.Instance;
-
             // With no saved last-view date there is no cooldown, so the button is enabled at once.
             if (!AdRewardGetChecker.Instance.IsSavedLastDate()) {
                 adPresentUI.SetInteractable(true);

@@ -93,7 +93,7 @@ namespace Common
             int minutes = (totalMinutes % 60);
             int hours = (totalMinutes / 60);
 
-            this.timeText.SetText(string.Format("{0:D2} {1:D2}", (int)hours, (int)minutes));
+            this.timeText.SetText(string.Format("{0:D2} {1:D2}", hours, minutes));
         }
 
         public void SetActive(bool isActive)

@@ -137,8 +137,7 @@ namespace Common
 
         public bool IsSavedLastDate() {
             var save = SaveManager.Instance;
-            bool res = save.HasKey(SaveKeyDefine.KEY_AD_REWARD_LAST_GET_DATE);
-            return res;
+            return save.HasKey(SaveKeyDefine.KEY_AD_REWARD_LAST_GET_DATE);
         }
 
         private DateTime getSavedDate()

@@ -175,7 +175,7 @@ namespace Common
 		public List<ItemParam> GetItemList()
 		{
 			// Only items with isSell set are listed; the shop view's indices refer to this list.
-			return dictItemParam.Values.Where(p => {bool b = true; return p.isSell == b;}).ToList();
+			return dictItemParam.Values.Where(p => p.isSell).ToList();
 		}
 	}
 

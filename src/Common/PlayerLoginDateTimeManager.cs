@@ -37,8 +37,7 @@ namespace Common
         public int MinsFromLastLogin()
         {
             var lastLogin = this.LastLoginDateTime();
-            var diff = TimeManager.Instance.DiffMinutes(lastLogin);
-            return diff;
+            return TimeManager.Instance.DiffMinutes(lastLogin);
         }
 
         // ログイン時刻の保存
