@@ -22,8 +22,8 @@ namespace Common
 
         public void Check(Texture2D tex, Action<bool> cb) {
             isPlayerConfirmShare = false;
-            bool canGetRewatd = CanGetReward();
-            Debug.Log("シェアボーナスチェック。取得可能:" + canGetRewatd);
+            bool canGetReward = CanGetReward();
+            Debug.Log("シェアボーナスチェック。取得可能:" + canGetReward);
             // Reports "not confirmed" at once, and reports true later from a dialog button.
             cb(false);
 
@@ -32,8 +32,8 @@ namespace Common
             // Pivot at the bottom-left corner, displayed at 200 by 200.
             presentImageElem.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero);
             presentImageElem.size = Vector2.one * 200;
-            string txt = canGetRewatd ? string.Format(IngameTextManager.Instance.Dialog.SSShareReward.Main, EmojiTag.RareCoin, 3) : IngameTextManager.Instance.Dialog.SSShare.Main;
-            string okBtnTxt = canGetRewatd ? IngameTextManager.Instance.Dialog.SSShareReward.OKBtn : IngameTextManager.Instance.Dialog.SSShare.OKBtn;
+            string txt = canGetReward ? string.Format(IngameTextManager.Instance.Dialog.SSShareReward.Main, EmojiTag.RareCoin, 3) : IngameTextManager.Instance.Dialog.SSShare.Main;
+            string okBtnTxt = canGetReward ? IngameTextManager.Instance.Dialog.SSShareReward.OKBtn : IngameTextManager.Instance.Dialog.SSShare.OKBtn;
             GlobalDialog.Instance.DisplayConfirmDialog(
                 presentImageElem,
                 txt,
@@ -45,7 +45,7 @@ namespace Common
 
                     // Sharing only marks the reward as earned; the time is recorded separately by
                     // SaveSSShareBonusGetTime.
-                    if(canGetRewatd)
+                    if(canGetReward)
                     {
                         isPlayerConfirmShare = true;
                     }
@@ -109,8 +109,8 @@ namespace Common
 
         public void SaveSSShareBonusGetTime() {
             TimeManager time = TimeManager.Instance;
-            string dataTimeStr = time.ToStringForSave(time.Now());
-            SaveManager.Instance.SaveString(SaveKeyDefine.KEY_PLAYER_SS_SHARE_BONUS_GET_DATETIME, dataTimeStr);
+            string dateTimeStr = time.ToStringForSave(time.Now());
+            SaveManager.Instance.SaveString(SaveKeyDefine.KEY_PLAYER_SS_SHARE_BONUS_GET_DATETIME, dateTimeStr);
         }
     }
 }

@@ -43,10 +43,10 @@ namespace Common
             TimeManager time = TimeManager.Instance;
             DateTime now = time.Now();
             // The display time is addDay days after now, not the start of that day.
-            DateTime tommrow = now.AddDays(addDay);
-            string tommrowStr = time.ToStringForSave(tommrow);
+            DateTime displayDate = now.AddDays(addDay);
+            string displayDateStr = time.ToStringForSave(displayDate);
 
-            SaveManager.Instance.SaveString(SaveKeyDefine.KEY_REVIEW_REWARD_DISPLAY_DATETIME, tommrowStr);
+            SaveManager.Instance.SaveString(SaveKeyDefine.KEY_REVIEW_REWARD_DISPLAY_DATETIME, displayDateStr);
         }
     }
 }

@@ -92,16 +92,16 @@ namespace Common
             bool kickCount = loginCount > 9;
 
             // ダイアログ表示許可日時
-            bool dispayDate = reviewRewardManager.IsReviewRewardDisplayDate();
+            bool displayDate = reviewRewardManager.IsReviewRewardDisplayDate();
 
             // この3つを満たした時にSetActive(true)する
-            bool isActivePrefab = !isGetReward && kickCount && dispayDate;
+            bool isActivePrefab = !isGetReward && kickCount && displayDate;
 
             if(isActivePrefab){
                 SetActive(true);
             }
             else{
-                Debug.Log("レビューリワード: リワード取得済:" + isGetReward  +"  ログイン回数を満たした:" + kickCount + "  日時許可:" + dispayDate); 
+                Debug.Log("レビューリワード: リワード取得済:" + isGetReward  +"  ログイン回数を満たした:" + kickCount + "  日時許可:" + displayDate); 
                 Debug.Log("条件を満たしていないので、レビューリワード削除");
                 Destroy(gameObject);
             }

@@ -196,10 +196,10 @@ namespace Common
 			}
 
 			// Pads the pool to 100 slots with the filler entry. For example, rates 30 and 20 give
-			// 50 slots plus 50 filler slots. If the rates add up to more than 100, sa is negative
-			// and no filler is added.
-			int sa = 100 - pool.Count;
-			for (int i = 0; i < sa; i++)
+			// 50 slots plus 50 filler slots. If the rates add up to more than 100, fillCount is
+			// negative and no filler is added.
+			int fillCount = 100 - pool.Count;
+			for (int i = 0; i < fillCount; i++)
 			{
 				pool.Add(outParam);
 			}
