@@ -22,19 +22,19 @@ namespace CommonBratalia
         /// </summary>
         public void OnPostSetupNodes()
         {
-            var isscr = this.GetComponent<InfiniteScroll>();
-            isscr.onUpdateNode.AddListener(this.OnUpdateNode);
+            var infiniteScroll = this.GetComponent<InfiniteScroll>();
+            infiniteScroll.onUpdateNode.AddListener(this.OnUpdateNode);
 
             var parentScrollRect = this.GetComponentInParent<ScrollRect>();
             // Elastic lets the content spring back at both ends instead of stopping hard.
             parentScrollRect.movementType = ScrollRect.MovementType.Elastic;
 
-            this.itemTotalCount = isscr.ItemTotalCount;
+            this.itemTotalCount = infiniteScroll.ItemTotalCount;
 
             var ct = this.GetComponent<RectTransform>();
             Vector2 sizeDelta = ct.sizeDelta;
             // Content extent is one length per item, e.g. 100 × 50 items = 5000; only y is set.
-            sizeDelta.y = isscr.NodeLength * this.itemTotalCount;
+            sizeDelta.y = infiniteScroll.NodeLength * this.itemTotalCount;
             ct.sizeDelta = sizeDelta;
         }
 

@@ -36,10 +36,10 @@ namespace CommonBratalia
         /// </summary>
         public void Init(Action cb)
         {
-            StartCoroutine(initRoutin(cb));
+            StartCoroutine(initRoutine(cb));
         }
 
-        private IEnumerator initRoutin( Action cb )
+        private IEnumerator initRoutine( Action cb )
         {
             foreach (var poolSetting in this.poolSettings)
             {

@@ -62,8 +62,8 @@ namespace CommonBratalia {
 			}
 
 			// About half the draws are negated, so min 2, max 5 gives a value in -5..-2 or 2..5.
-			float result = (FloatRandomRange(0, 1) <= 0.5f) ? -1 : 1;
-			return FloatRandomRange(min, max) * result;
+			float sign = (FloatRandomRange(0, 1) <= 0.5f) ? -1 : 1;
+			return FloatRandomRange(min, max) * sign;
 		}
 	}
 }

@@ -23,13 +23,13 @@ namespace CommonBratalia {
                     var obj = new GameObject("SoundManager");
                     DontDestroyOnLoad(obj);
                     instance = obj.AddComponent<SoundManager>();
-                    instance.setupCompnent();
+                    instance.setupComponent();
                 }
                 return instance;
             }
         }
 
-        private void setupCompnent() {
+        private void setupComponent() {
             bgmUnitsObj = new GameObject("BgmUnits");
             bgmUnitsObj.transform.SetParent(transform);
             
@@ -106,8 +106,8 @@ namespace CommonBratalia {
         public void PlayBgm(string resourceName, bool isRepeat, float volume = 1f) {
             // Loads from Resources on every call; a missing file gives a null clip and plays
             // nothing.
-            string resoucePath = SoundBgmDefine.GetResourcePath(resourceName);
-            var clip = Resources.Load(resoucePath) as AudioClip;
+            string resourcePath = SoundBgmDefine.GetResourcePath(resourceName);
+            var clip = Resources.Load(resourcePath) as AudioClip;
             
             bgmUnit.Play(clip, isRepeat, volume);
         }
