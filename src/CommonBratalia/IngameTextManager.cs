@@ -93,8 +93,7 @@ namespace CommonBratalia
 
             var deserializer = builder.Build();
 
-            var result = deserializer.Deserialize<IngameTextManager>(input);
-            return result;
+            return deserializer.Deserialize<IngameTextManager>(input);
         }
 
         private static readonly string FilePathJP = "Yamls/IngameTextJP";

@@ -175,7 +175,7 @@ namespace CommonBratalia {
 				// The -99 default is not reached while the key exists; any stored int other than 1
 				// reads as false.
 				int numFlag = LoadInt(key, -99);
-				return numFlag == 1 ? true:false;
+				return numFlag == 1;
 			} else {
 				return defaultVal;
 			}

@@ -52,7 +52,7 @@ namespace CommonBratalia
             var touchInfo = MultiPlatformTouchUtils.GetTouchWithGUI(0);
             // Position is read as a Vector3, so deltas include z from whatever the touch util
             // returns.
-            var touchPos = MultiPlatformTouchUtils.GetTouchPosition(0); ;
+            var touchPos = MultiPlatformTouchUtils.GetTouchPosition(0);
 
             // 1本指が触れた
             if (touchInfo == TouchInfo.Began)
