@@ -49,7 +49,7 @@ namespace ItemSlotScene
         //通し番号からタイプを取得
         public Common.ItemDataBase.Type GetTypeFromNo(int no)
         {
-            return SingletonMonoBehaviour<Common.ItemDataBase>.Instance.GetItemParam(no).type;
+            return Common.ItemDataBase.Instance.GetItemParam(no).type;
         }
     }
 }
