@@ -20,14 +20,14 @@ public class BgBase : MonoBehaviour
     }
     
     protected void setDayGradColor() {
-        gradientColor.colorTop = dayColors[0];
-        gradientColor.colorBottom = dayColors[1];
+        gradientColor.colorTop = dayColors[(int)ColorPos.Top];
+        gradientColor.colorBottom = dayColors[(int)ColorPos.Bottom];
         
     }
 
     protected void setNightGradColor() {
-        gradientColor.colorTop = nightColors[0];
-        gradientColor.colorBottom = nightColors[1];
+        gradientColor.colorTop = nightColors[(int)ColorPos.Top];
+        gradientColor.colorBottom = nightColors[(int)ColorPos.Bottom];
     }
 
     /// <summary>

@@ -168,15 +168,15 @@ namespace ItemShopScene
 			}
 			else if	( ct == MoneyManager.CoinType.Normal )
 			{
-				coinName = "<sprite=\"coin01ui\" index=0>";
+				coinName = EmojiTag.Coin;
 			}
 			else if ( ct == MoneyManager.CoinType.Rare )
 			{
-				coinName = "<sprite=\"coin02ui\" index=0>";
+				coinName = EmojiTag.RareCoin;
 			}
 			else if ( ct == MoneyManager.CoinType.Event )
 			{
-				coinName = "<sprite=\"coin02ui\" index=0>";
+				coinName = EmojiTag.RareCoin;
 			}
 			// With CoinType.None the price is shown with no coin sprite after the error is logged.
 			this.txtCoin.SetText( coinName + itemParam.coin.ToString());

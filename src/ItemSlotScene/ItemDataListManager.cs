@@ -50,7 +50,7 @@ namespace ItemSlotScene
             // copy.
             itemDataList.Clear();
 
-            string saveStr = CommonBratalia.SaveManager.Instance.LoadString("key_item_list");
+            string saveStr = CommonBratalia.SaveManager.Instance.LoadString(SaveKeyDefine.KEY_ITEM_LIST);
             // An empty saved string is treated as the first launch, and the list stays empty.
             if (saveStr == string.Empty)
             {
@@ -71,7 +71,7 @@ namespace ItemSlotScene
             ItemData[] ritems = itemDataList.ToArray();
             ItemListData itemList = new ItemListData(ritems);
             string jsonStr = JsonUtility.ToJson(itemList);
-            CommonBratalia.SaveManager.Instance.SaveString("key_item_list", jsonStr);
+            CommonBratalia.SaveManager.Instance.SaveString(SaveKeyDefine.KEY_ITEM_LIST, jsonStr);
             Debug.Log("### アイテムデータ Json saved:" + jsonStr);
         }
 

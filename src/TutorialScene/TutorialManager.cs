@@ -38,7 +38,7 @@ namespace TutorialScene
             confirmButton.onClick.AddListener(() =>
             {
                 SoundManager.Instance.PlaySe(SoundSeDefine.SE.PonConfirm);
-                SaveManager.Instance.SaveBool("key_player_confirm_tutorial", true);
+                SaveManager.Instance.SaveBool(SaveKeyDefine.KEY_PLAYER_CONFIRM_TUTORIAL, true);
                 SetActive(false);
                 if (cbConfirm != null)
                 {
