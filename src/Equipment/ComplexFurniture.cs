@@ -30,8 +30,7 @@ namespace Equipment
 
 			// Extents are read with the rotation reset, because bounds are world-axis-aligned and
 			// would grow on a rotated box. CheckBox then reapplies colTran.rotation.
-			Quaternion rot = new Quaternion();
-			rot = colTran.rotation;
+			Quaternion rot = colTran.rotation;
 			colTran.rotation = Quaternion.identity;
 
 			for (int i = 0; i < boxColliders.Length; ++i)
@@ -50,11 +49,11 @@ namespace Equipment
 		/// <summary>
 		/// コライダーのトリガー設定
 		/// </summary>
-		protected override void colliderIsTrigger(bool isTriger)
+		protected override void colliderIsTrigger(bool isTrigger)
 		{
 			for (int i = 0; i < boxColliders.Length; ++i)
 			{
-				boxColliders[i].isTrigger = isTriger;
+				boxColliders[i].isTrigger = isTrigger;
 			}
 		}
 

@@ -73,10 +73,9 @@ namespace Equipment
 			if (boxCollider != null)
 			{
 				// 箱の大きさを求める
-				Quaternion rot = new Quaternion();
 				// Rotation is reset while the extents are read, because bounds are world-aligned.
 				// A rotated box would give an oversized half extent.
-				rot = colTran.rotation;
+				Quaternion rot = colTran.rotation;
 				colTran.rotation = Quaternion.identity;
 
 				halfExtent = boxCollider.bounds.extents;
@@ -150,22 +149,22 @@ namespace Equipment
 		/// <summary>
 		/// コライダーのトリガー設定
 		/// </summary>
-		protected virtual void colliderIsTrigger(bool isTriger)
+		protected virtual void colliderIsTrigger(bool isTrigger)
 		{
 			//ボックスコライダー
 			if (boxCollider != null)
 			{
-				boxCollider.isTrigger = isTriger;
+				boxCollider.isTrigger = isTrigger;
 			}
 			//カプセルコライダー
 			else if (capsuleCollider != null)
 			{
-				capsuleCollider.isTrigger = isTriger;
+				capsuleCollider.isTrigger = isTrigger;
 			}
 			//スフィアコライダー
 			else if (sphereCollider != null)
 			{
-				sphereCollider.isTrigger = isTriger;
+				sphereCollider.isTrigger = isTrigger;
 			}
 		}
 
