@@ -33,7 +33,7 @@ namespace EventNotice
 		[SerializeField, Multiline]
 		string[] contentStrs;
 
-		private DateTime dateBigin;
+		private DateTime dateBegin;
 		private DateTime dateEnd;
 
 		//日付内かどうか

@@ -59,17 +59,17 @@ namespace ItemSlotScene
             }
 
             ItemListData saveItemData = JsonUtility.FromJson<ItemListData>(saveStr);
-            foreach (ItemData id in saveItemData.ItemDatas)
+            foreach (ItemData itemData in saveItemData.ItemDatas)
             {
-                itemDataList.Add(id);
+                itemDataList.Add(itemData);
             }
         }
 
         //リスト保存
         private void saveItemDataList()
         {
-            ItemData[] ritems = itemDataList.ToArray();
-            ItemListData itemList = new ItemListData(ritems);
+            ItemData[] items = itemDataList.ToArray();
+            ItemListData itemList = new ItemListData(items);
             string jsonStr = JsonUtility.ToJson(itemList);
             CommonBratalia.SaveManager.Instance.SaveString(SaveKeyDefine.KEY_ITEM_LIST, jsonStr);
             Debug.Log("### アイテムデータ Json saved:" + jsonStr);
