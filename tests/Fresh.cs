@@ -8,6 +8,11 @@ using Xunit;
 /// <summary>Each test starts as a fresh install: an empty save folder and no objects.</summary>
 public abstract class Fresh : IDisposable
 {
+    const System.Reflection.BindingFlags Private = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+    /// <summary>A private field of the game's code, read or set where the inspector or the game would.</summary>
+    protected static object Field<T>(T owner, string name) => typeof(T).GetField(name, Private).GetValue(owner);
+    protected static void SetField<T>(T owner, string name, object value) => typeof(T).GetField(name, Private).SetValue(owner, value);
+
     protected readonly string SaveDir = Path.Combine(Path.GetTempPath(), "penguin-tests-" + Guid.NewGuid().ToString("N"));
 
     protected Fresh()

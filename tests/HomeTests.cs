@@ -156,8 +156,7 @@ public class HomeRuleTests : Launch
         for (int i = 0; i < 2; i++)
         {
             pens[i].transform.position = new Vector3(10, 0, 10 * i);
-            typeof(PenguinBehavior).GetField("rateReproduction", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .SetValue(pens[i].GetComponentInChildren<PenguinBehavior>(), 1f);
+            SetField(pens[i].GetComponentInChildren<PenguinBehavior>(), "rateReproduction", 1f);
         }
         Run("hold Field 8\n");
         var attractor = Find<Attractor>().transform.position;

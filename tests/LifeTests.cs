@@ -10,15 +10,13 @@ using Xunit;
 public class LifeTests : Launch
 {
     static Population Flock => Find<Population>();
-    static readonly System.Reflection.BindingFlags Private = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-    static object Field<T>(T owner, string name) => typeof(T).GetField(name, Private).GetValue(owner);
 
     /// <summary>The penguin's creation moved back, as if that much time had passed.</summary>
     static void Age(Penguin pen, double mins)
     {
         var created = TimeManager.Instance.Now().AddMinutes(-mins);
         pen.OwnData.CreatedTimeStr = TimeManager.Instance.ToStringForSave(created);
-        typeof(Penguin).GetField("timeCreated", Private).SetValue(pen, created);
+        SetField(pen, "timeCreated", created);
     }
 
     static Penguin Named(string name) => Flock.PenguinList.Single(p => p.OwnData.Name == name);
@@ -100,7 +98,7 @@ public class LifeTests : Launch
         Run("wait 4\n");
         Assert.False(dying.gameObject.activeSelf);
         ((System.Collections.Generic.List<bool>)Field(old, "stomachList")).AddRange(new[] { true, false });
-        typeof(PenguinBehavior).GetField("fillPoint", Private).SetValue(old, 8);
+        SetField(old, "fillPoint", 8);
         old.transform.localScale = new Vector3(1, 0.8f, 1);
 
         Age(Named("Pen1"), 61);

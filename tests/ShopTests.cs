@@ -147,7 +147,7 @@ public class ShopTests : Launch
         col.transform.SetParent(piece.transform, false);
         var furniture = piece.AddComponent<Equipment.Furniture>();
         foreach (var (field, value) in new (string, object)[] { ("colTran", col.transform), ("capsuleCollider", col.GetComponent<CapsuleCollider>()), ("mRenderer", piece.GetComponent<MeshRenderer>()) })
-            typeof(Equipment.Furniture).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(furniture, value);
+            SetField(furniture, field, value);
         furniture.Init(1);
         furniture.PickUp();
         Assert.False(furniture.CheckCollision());
